@@ -50,7 +50,7 @@ public class CustomSpriteAtlasManager : MonoSingleton<CustomSpriteAtlasManager>
 
     public Dictionary<string, SpriteAtlas> TempSpriteAtlasDic = new Dictionary<string, SpriteAtlas>();
 	public Dictionary<string, SpriteAtlas> SpriteAtlasDic = new Dictionary<string, SpriteAtlas>();
-    string[] tags = new string[] { "Card", "CardIcon", "Common1", "HomePage", "Relive", "Settlement", "SongPlay", "SongPlayBottom", "SongPlayPop", "ParticleAtlas", "Sign" };
+    string[] tags = new string[] { "Card", "CardIcon", "Common1", "HomePage", "Relive", "Settlement", "SongPlay", "SongPlayBottom", "SongPlayPop", "ParticleAtlas", "Sign", "Setting" };
 
     public void AutoLoad()
     {

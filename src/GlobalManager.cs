@@ -49,9 +49,9 @@ public class GlobalManager : SimpleSingleton<GlobalManager>
     public GameStep lgameStep;
     public bool isGuided(int _step)
     {
-        // Any nonzero step counts as guided without reading the array. Only step 0 checks whether
-        // its flag equals 1.
-        return (_step != 0) || (guides[_step] == 1);
+        // Step 0 counts as guided without reading the array; any other step checks whether its
+        // flag equals 1.
+        return (_step == 0) || (guides[_step] == 1);
     }
     #endregion
     #endregion

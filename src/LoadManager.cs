@@ -159,8 +159,7 @@ public class LoadManager : SimpleSingleton<LoadManager> {
     #region 换歌
     public SongModel LoadJsonFile(string _name)
     {
-        // The song bundle must already be loaded under "songmodelbundle", or the lookup throws.
-        Object obj = AssetBundleDic[SongModelBundleStr].LoadAsset(_name);
+        Object obj = LoadAssetBundle(SongModelBundleStr).LoadAsset(_name);
 
         if (obj == null)
             return null;
