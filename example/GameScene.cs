@@ -11,8 +11,6 @@ public static class GameScene
     /// <summary>Builds the scene: the canvas with its roots, then the scene's singletons.</summary>
     public static void Build()
     {
-        Screen.width = Width;
-        Screen.height = Height;
         GameObject canvas = NewUI("Canvas", null);
         RectTransform rt = canvas.GetComponent<RectTransform>();
         rt.sizeDelta = new Vector2(Width, Height);

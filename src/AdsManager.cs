@@ -249,7 +249,7 @@ public class AdsManager : MonoSingleton<AdsManager>
         OnFailedRewardVideo = OnFailed;
     }
 
-    public void RegisterEventFullScreen(Action OnCompleted, Action OnFailed)
+    public void RegisterEventFullScreen(Action OnCompleted, Action OnFailed = null)
     {
         OnFailedFullScreen = OnFailed;
         OnCompletedFullScreen = OnCompleted;

@@ -21,6 +21,7 @@ public enum EUILayer
 	/// </summary>
 	Null = -1,
 	MainUI = 0,
+	Bottom = 25,
 	PanelBg = 50,
 	Panel1 = 100,
 	Panel2 = 150,
@@ -31,6 +32,7 @@ public enum EUILayer
 	Panel7 = 400,
 	Panel8 = 450,
 	Panel9 = 500,
+	Guide = 525,
 	TIPS = 550,
 	Notice = 600,
 	Select = 650,
@@ -60,6 +62,7 @@ public enum ResetType
 
 public enum SongPhase 
 {
+	INVALID = -1,
 	NULL = 0,
 	STARTING = 1,
 	PLAYING = 2,

@@ -20,7 +20,7 @@ public class CustomTimer {
     {
         SetTime(_dur, GlobalManager.Instance.ConstFrameCnt, true);
     }
-    public void SetTime(float _dur,int _frameRate,bool _start)
+    public void SetTime(float _dur,int _frameRate = 60,bool _start = true)
     {
         dur = _dur;
         if (FrameTimer)

@@ -62,7 +62,7 @@ public class DataManager : SimpleSingleton<DataManager>
     /// Adds _cnt to gold when _type is 1 or to stars when it is 2. Any other type changes nothing
     /// but still raises RealTimeRefreshPGS with 0 and saves.
     /// </summary>
-    public void SyncGoldStar(int _cnt, int _type)
+    public void SyncGoldStar(int _cnt, int _type = 1)
     {
         var val = 0;
         if (_type == 1)

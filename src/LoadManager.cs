@@ -85,7 +85,7 @@ public class LoadManager : SimpleSingleton<LoadManager> {
     /// <param name="_count"></param>
     /// <param name="path"></param>
     /// <param name="isActive"></param>
-    public void LoadSeed(List<GameObject> list, Transform parent, int _count, string path, bool isActive)
+    public void LoadSeed(List<GameObject> list, Transform parent, int _count, string path, bool isActive = true)
     {
         // Seeding is skipped when the list already has entries, so calling it again will not
         // duplicate objects.
@@ -107,7 +107,7 @@ public class LoadManager : SimpleSingleton<LoadManager> {
     /// <param name="_count"></param>
     /// <param name="go"></param>
     /// <param name="isActive"></param>
-    public void LoadSeed(List<GameObject> list, Transform parent, int _count, GameObject go, bool isActive)
+    public void LoadSeed(List<GameObject> list, Transform parent, int _count, GameObject go, bool isActive = true)
     {
         if (list.Count > 0)
             return;
@@ -183,7 +183,7 @@ public class LoadManager : SimpleSingleton<LoadManager> {
         return ab;
     }
 
-    public void UnLoadAssetBundle(string _name,bool _all )
+    public void UnLoadAssetBundle(string _name,bool _all = false)
     {
         if (_all)
         {

@@ -82,7 +82,7 @@ public class MusicPool : SingleTPool<MusicPool>
         SingleTPool<MusicPool>.Instance.UnLoadOtherMusic();
     }
 
-    public void SetDefaultOrigin(string _noteName, bool _load)
+    public void SetDefaultOrigin(string _noteName, bool _load = false)
     {
         OriginNoteStr = _noteName;
         if (_load)

@@ -44,7 +44,7 @@ public class RewardCardInfo : MonoBehaviour
     public GameObject mask;
     public GameObject SongObj;
 
-    public TouchControl2 playTouch;
+    public TouchSingleControl playTouch;
     public TouchControl2 listenTouch;
 
     SpriteAtlas tc = null;

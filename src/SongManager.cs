@@ -77,7 +77,7 @@ public class SongManager: UIBase
     }
 
     // Use this for initialization
-    protected override void Start()
+    public override void Start()
     {
         base.Start();
         cTimer = new CustomTimer(false);

@@ -47,7 +47,7 @@ public class UIManager : SimpleSingleton<UIManager>
     /// <param name="layer"></param>
     /// <param name="parent"></param>
     /// <param name="cb">异步加载成功后回调方法</param>
-    public T Open<T>(string uiPath, EUILayer layer, Transform parent, CreatCB cb)
+    public T Open<T>(string uiPath, EUILayer layer, Transform parent = null, CreatCB cb = null)
     where T : MonoBehaviour
     {
         // cb is not called here; the screen comes back directly from the synchronous path
@@ -139,7 +139,7 @@ public class UIManager : SimpleSingleton<UIManager>
                 break;
             }
         }
-        Destroy(uiGo);
+        Object.Destroy(uiGo);
     }
 
     /// <summary>
@@ -196,7 +196,7 @@ public class UIManager : SimpleSingleton<UIManager>
     {
         foreach (var item in UIDic)
         {
-            Destroy(item.Value);
+            Object.Destroy(item.Value);
         }
         UIDic.Clear();
         LayerDic.Clear();

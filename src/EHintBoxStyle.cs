@@ -1,0 +1,7 @@
+/*
+ * Looks of CommonHintDlg's hint.
+ */
+public enum EHintBoxStyle
+{
+    eStyle_Normal = 0,
+}

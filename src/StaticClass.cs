@@ -1,0 +1,6 @@
+/*
+ * UIManager imports this namespace; its helpers (MyTools) are global.
+ */
+namespace StaticClass
+{
+}
