@@ -31,7 +31,6 @@ public static class GameScene
         AddRoot(NewUI(ParentRoot.RootType.ParentRoot3D.ToString(), holder3D.transform), ParentRoot.RootType.ParentRoot3D);
 
         new GameObject("CsvDataInitialize").AddComponent<CsvDataInitialize>();
-        new GameObject("ListenSongObj").AddComponent<AutoPlaySongControl>();
         new GameObject("SceneControl").AddComponent<SceneControl>();
     }
 

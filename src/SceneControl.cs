@@ -60,8 +60,11 @@ public class SceneControl : MonoBehaviour
         }
         else
         {
-            ui.Hide(SongManagerPath);
-            MonoSingleton<AudioManager>.Instance.StopBgm();
+            if (SongManager.instance != null)
+            {
+                ui.Hide(SongManagerPath);
+                MonoSingleton<AudioManager>.Instance.StopBgm();
+            }
             gm.gameStep = GameStep.UI;
             gm.toggle_valid = true;
             ui.Open<HomePageTopView>(UIManager.CommonUIPath + "HomePageTopView", EUILayer.MainUI, ParentRoot.FindParent(ParentRoot.RootType.UIParentRoot));
