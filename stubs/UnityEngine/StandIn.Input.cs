@@ -37,7 +37,7 @@ namespace UnityEngine
                     case "click":
                     case "down":
                         var (path, x, y) = PathAndPoint(arg);
-                        if (!(cmd == "click" ? Click(path, x, y) : Down(path, x, y))) output.WriteLine(cmd + ": no object matches '" + path + "'");
+                        if (!(cmd == "click" ? Click(path, x, y) : Down(path, x, y))) output.WriteLine(cmd + ": no object that takes taps matches '" + path + "'");
                         break;
                     case "up":
                         if (press == null) output.WriteLine("up: nothing is pressed");
@@ -68,7 +68,7 @@ namespace UnityEngine
         // Pointer down, up and click on the object at path, at (x, y) or at its centre; then a frame.
         public static bool Click(string path, float? x = null, float? y = null)
         {
-            var g = Find(path);
+            var g = Find(path, true);
             if (g == null) return false;
             Press(g, x, y);
             Release(g);
@@ -78,7 +78,7 @@ namespace UnityEngine
 
         public static bool Down(string path, float? x = null, float? y = null)
         {
-            var g = Find(path);
+            var g = Find(path, true);
             if (g == null) return false;
             Press(g, x, y);
             Frame();
@@ -171,12 +171,17 @@ namespace UnityEngine
 
         // ---- finding and showing ----
         // The first active object, in tree order, whose path from the scene root ends with path at a '/'.
-        public static GameObject Find(string path)
+        public static GameObject Find(string path) => Find(path, false);
+
+        // With tappable, only objects that take taps: none of the CanvasGroups above blocks raycasts.
+        static GameObject Find(string path, bool tappable)
         {
             if (string.IsNullOrEmpty(path)) return null;
             GameObject Walk(Transform t, string full)
             {
                 if (!t.gameObject.activeSelf) return null;
+                var cg = t.gameObject.GetComponent<CanvasGroup>();
+                if (tappable && cg != null && !cg.blocksRaycasts) return null;
                 if (full == path || full.EndsWith("/" + path, StringComparison.Ordinal)) return t.gameObject;
                 foreach (var c in t.children.ToArray())
                 {
