@@ -1,7 +1,8 @@
 /*
  * Short-lived hint text over every screen. The first use of instance opens its view
  * (Prefabs/UI/CommonHintDlg) through UIManager under the pop-up root. OpenHintBox fades the text
- * in, keeps it for stayTime seconds and fades it out; a new hint replaces the one showing.
+ * in, keeps it for stayTime seconds, fades it out and closes the view; a new hint replaces the one
+ * showing.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -43,6 +44,7 @@ public class CommonHintDlg : UICommonBase
         seq.Append(cg.DOFade(1f, _fadeIn));
         seq.AppendInterval(stayTime);
         seq.Append(cg.DOFade(0f, _fadeOut));
+        seq.OnComplete(() => SimpleSingleton<UIManager>.Instance.Close(HintPath));
     }
 
     void OnDestroy()

@@ -85,6 +85,7 @@ public class RewardCardInfo : MonoBehaviour
     void Start()
     {
         parent = tran.parent;
+        tcl.Register(OnPointerClick, OnBeginDrag, OnDrag, OnEndDrag);
     }
 
     void OnEnable()
@@ -146,6 +147,7 @@ public class RewardCardInfo : MonoBehaviour
         canvasG.DOFade(1, 0.2f).SetEase(Ease.InCirc);
         tran.DORotate(Vector3.zero, 0.5f).SetEase(Ease.InOutCirc).OnComplete(delegate ()
         {
+            tcl.GetComponent<Empty4Raycast>().raycastTarget = true;
             FillContent();
         });
     }

@@ -64,9 +64,6 @@ public class SpectrumManager : MonoBehaviour
             {
                 spectralFluxSamples[actualPeakSpectralFluxInfoIdx].isPeak = true;
                 Debug.Log(Time.frameCount + "     " + 111111);
-                // After a peak idxToProcess does not advance, so the same index is processed again
-                // on the next frame.
-                return;
             }
 
             idxToProcess++;

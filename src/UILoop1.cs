@@ -99,7 +99,7 @@ public class UILoop1 : MonoBehaviour
             item.idx = idx;
             item.gameObject.SetActive(true);
             RectTransform rt = item.transform as RectTransform;
-            rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, -(idx + 0.5f) * itemHeight);
+            rt.anchoredPosition = new Vector2(0, -(idx + 0.5f) * itemHeight);
             item.SetData(datas[idx]);
         }
     }
