@@ -83,7 +83,7 @@ public class CSVReader
 
 	public CSVData ReadCSV(string path)
 	{
-		TextAsset csvFile = Resources.Load(path) as TextAsset;
+		TextAsset csvFile = null;
 		if (csvFile != null)
 		{
 			string fullString = csvFile.text;

@@ -31,11 +31,11 @@ public class MusicPool : SingleTPool<MusicPool>
     private AssetBundle ab;
     public NoteScript RefreshNSFromAssetBundle(string _name)
     {
-        // Bundle files use lowercase names. If the bundle is missing the piano bundle is used, but
-        // the asset is still looked up by the original name.
+        // Bundle files use lowercase names. If the bundle is missing the piano set is used.
         ab = SimpleSingleton<LoadManager>.Instance.LoadAssetBundle(_name.ToLower() );
         if(ab == null)
         {
+            _name = "piano";
             ab = SimpleSingleton<LoadManager>.Instance.LoadAssetBundle("piano");
         }
         NoteScript tempns = ab.LoadAsset<NoteScript>(_name);

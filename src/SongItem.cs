@@ -202,7 +202,6 @@ public class SongItem : UIChildBase
     public void OnCollectAction(PointerEventData eventData)
     {
         SoundController.Instance.PlaySe(SoundController.se_common_click);
-        SimpleSingleton<DataManager>.Instance.SyncCollect(sc);
     }
 
     public void OnPlayAction(PointerEventData eventData)

@@ -64,6 +64,7 @@ public class SpectrumManager : MonoBehaviour
             {
                 spectralFluxSamples[actualPeakSpectralFluxInfoIdx].isPeak = true;
                 Debug.Log(Time.frameCount + "     " + 111111);
+                return;
             }
 
             idxToProcess++;

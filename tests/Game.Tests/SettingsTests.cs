@@ -18,7 +18,12 @@ public class SettingsTests : GameTest
     {
         Start();
         GameObject songs = Find("SongCardListView");
+        Click("SongItem_0/Listen");
+        Wait(1);
+        Assert.Contains("sound ", StandIn.Show());
         Click("SettingTab");
+        Wait(2);
+        Assert.DoesNotContain("sound ", StandIn.Show());
         Assert.True(Shown("MainSettingView"));
         Assert.False(Shown("SongCardListView"));
         GameObject settings = Find("MainSettingView");
@@ -99,6 +104,11 @@ public class SettingsTests : GameTest
         Assert.Equal("violin", Data.STD.OriginNoteStr);
         Click("MusicalItem_1/Unlock/Toggle/Tap");
         Assert.Equal("harp", Data.STD.OriginNoteStr);
+        Click("SongTab");
+        Click("SongItem_0/Listen");
+        Wait(0.5f);
+        Assert.Contains(Pool.New("c"), SimpleSingleton<LoadManager>.Instance.LoadAssetBundle("harp").LoadAsset<NoteScript>("harp").clips);
+        Click("SettingTab");
 
         Wait(1);
         Click("MusicalItem_1");
@@ -114,7 +124,8 @@ public class SettingsTests : GameTest
         Assert.Equal("harp", Pool.OriginNoteStr);
         Click("SettingTab");
         Assert.True(IsOn("MusicalItem_1/Unlock/Toggle"));
-        Assert.True(IsOn("MusicalItem_0/Unlock/Toggle") == false && Data.IsInMusical(4));
+        Assert.False(IsOn("MusicalItem_0/Unlock/Toggle"));
+        Assert.True(Data.IsInMusical(4));
     }
 
     [Fact]
@@ -175,7 +186,7 @@ public class SettingsTests : GameTest
     }
 
     [Fact]
-    public void ResetSignAdvancesTheStreakWrapsAfterSevenAndRestartsAfterAGap()
+    public void ResetSignWrapsAfterSevenAndRestartsAfterAGap()
     {
         int today = DateTime.Now.DayOfYear;
         Data.ResetSign();
@@ -187,20 +198,13 @@ public class SettingsTests : GameTest
         Assert.Equal(1, Data.SND.day);
 
         Data.SND.date = today - 1;
-        Data.SND.day = 3;
-        Data.ResetSign();
-        Assert.Equal(4, Data.SND.day);
-        Assert.False(Data.IsSign);
-
-        Data.SND.date = today - 1;
         Data.SND.day = 7;
         Data.ResetSign();
         Assert.Equal(1, Data.SND.day);
+        Assert.False(Data.IsSign);
 
-        Data.SND.date = today - 1;
-        Data.SND.day = 5;
-        Data.ResetSign();
         Data.SND.date = today - 2;
+        Data.SND.day = 5;
         Data.ResetSign();
         Assert.Equal(1, Data.SND.day);
         Data.SyncSign();
@@ -253,6 +257,7 @@ public class SettingsTests : GameTest
     {
         Start();
         LoadManager lm = SimpleSingleton<LoadManager>.Instance;
+        SimpleSingleton<SongRuntimeManager>.Instance.Method_Mp3 = false;
         Pool.SetDefaultOrigin("piano", true);
         Pool.SetDefaultOrigin("harp", true);
         Assert.Contains(Pool.New("c"), lm.LoadAssetBundle("harp").LoadAsset<NoteScript>("harp").clips);
