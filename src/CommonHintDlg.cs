@@ -44,6 +44,7 @@ public class CommonHintDlg : UICommonBase
         seq.Append(cg.DOFade(1f, _fadeIn));
         seq.AppendInterval(stayTime);
         seq.Append(cg.DOFade(0f, _fadeOut));
+        seq.OnComplete(() => SimpleSingleton<UIManager>.Instance.Close(HintPath));
     }
 
     void OnDestroy()

@@ -83,7 +83,7 @@ public class CSVReader
 
 	public CSVData ReadCSV(string path)
 	{
-		TextAsset csvFile = null;
+		TextAsset csvFile = Resources.Load(path) as TextAsset;
 		if (csvFile != null)
 		{
 			string fullString = csvFile.text;

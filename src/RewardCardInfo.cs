@@ -85,7 +85,7 @@ public class RewardCardInfo : MonoBehaviour
     void Start()
     {
         parent = tran.parent;
-
+        tcl.Register(OnPointerClick, OnBeginDrag, OnDrag, OnEndDrag);
     }
 
     void OnEnable()

@@ -202,6 +202,7 @@ public class SongItem : UIChildBase
     public void OnCollectAction(PointerEventData eventData)
     {
         SoundController.Instance.PlaySe(SoundController.se_common_click);
+        SimpleSingleton<DataManager>.Instance.SyncCollect(sc);
     }
 
     public void OnPlayAction(PointerEventData eventData)

@@ -74,6 +74,8 @@ public class SongListManager : SimpleSingleton<SongListManager>
                 if (SimpleSingleton<DataManager>.Instance.FindSingleSongData(item.Key) != null)
                 {
                     _cl.Add(item.Value);
+                    if (SimpleSingleton<DataManager>.Instance.IsInCollect(item.Key))
+                        customDic[100].list.Add(item.Value);
                 }
                 else
                 {
@@ -86,6 +88,7 @@ public class SongListManager : SimpleSingleton<SongListManager>
                             SimpleSingleton<DataManager>.Instance.SyncSongData(item.Value, 0, 0, false);
                             _cl.Add(item.Value);
                         }
+                        else
                         {
                             // The song's difficult value is used as a category key and must match a
                             // catalog row; a missing key throws.

@@ -221,9 +221,9 @@ public class SongManager: UIBase
             sbv.SetState(false);
         }
         soType = SongOverType.Null;
-        // The tutorial, and the song right after it, wait in STARTING until the player begins.
-        // Normal songs play at once.
-        SPE = (isInGuide || guideAfter) ? SongPhase.STARTING : SongPhase.PLAYING;
+        // The tutorial, and the song right after it, play at once. Other songs wait in STARTING
+        // until the player taps the start tile.
+        SPE = (isInGuide || guideAfter) ? SongPhase.PLAYING : SongPhase.STARTING;
         chapterIdx = -1;
         StartChapter();
         TheUIStartPos = transform.position;

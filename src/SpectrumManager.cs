@@ -64,7 +64,6 @@ public class SpectrumManager : MonoBehaviour
             {
                 spectralFluxSamples[actualPeakSpectralFluxInfoIdx].isPeak = true;
                 Debug.Log(Time.frameCount + "     " + 111111);
-                return;
             }
 
             idxToProcess++;
