@@ -24,6 +24,10 @@ public class GradeView : MonoBehaviour
     /// <param name="go"></param>
     public void FiveAction(GameObject go)
     {
+        SoundController.Instance.PlaySe(SoundController.se_common_click, false);
+        SimpleSingleton<PlatformManager>.Instance.OnRateToHuawei();
+        SimpleSingleton<DataManager>.Instance.SyncGradeData(0, 2);
+        SimpleSingleton<UIManager>.Instance.Close("Prefabs/UI/" + "GradeView");
     }
     public void AboutAction(GameObject go)
     {

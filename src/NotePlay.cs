@@ -633,7 +633,8 @@ public class NotePlay : MonoBehaviour
     }
     /// <summary>
     /// Waits until the hold ends and the note has scrolled past the lower bound before ending the
-    /// song. This way the last note finishes on screen.
+    /// tutorial song, or asking for the endless pass of any other song. This way the last note
+    /// finishes on screen.
     /// </summary>
     IEnumerator AudioPlayFinished()
     {
@@ -649,7 +650,10 @@ public class NotePlay : MonoBehaviour
         {
             yield return null;
         }
-        SongManager.instance.GameOver(SongOverType.End);
+        if (SongManager.instance.isInGuide)
+            SongManager.instance.GameOver(SongOverType.End);
+        else
+            SongManager.instance.EndLessAction(true);
     }
     public void ReceivePressRedBroadCast(Vector2 pos)
     {

@@ -189,6 +189,7 @@ public class PopNumber : UnityEngine.MonoBehaviour
 			}
 			for (int j = 0; j < numImageList.Count; j++)
 			{
+				numArray[j] = "";
 				numImageList[j].transform.localPosition = UnityEngine.Vector3.right * (float)SongManager.displayFrame.width;
 			}
 		}

@@ -67,6 +67,8 @@ public class SceneControl : MonoBehaviour
             }
             gm.gameStep = GameStep.UI;
             gm.toggle_valid = true;
+            // A round moves the home roots off screen; they come back as the scene's own layout.
+            ParentRoot.FindParent(ParentRoot.RootType.ExteralParentRoot).localPosition = Vector3.zero;
             ui.Open<HomePageTopView>(UIManager.CommonUIPath + "HomePageTopView", EUILayer.MainUI, ParentRoot.FindParent(ParentRoot.RootType.UIParentRoot));
             ui.Open<HomePageBottomView>(UIManager.CommonUIPath + "HomePageBottomView", EUILayer.MainUI, ParentRoot.FindParent(ParentRoot.RootType.ExteralParentRoot));
             DataManager dm = SimpleSingleton<DataManager>.Instance;

@@ -208,12 +208,13 @@ namespace UnityEngine
                 if (an != null) { rt.anchorMin = new Vector2(an[0], an[1]); rt.anchorMax = new Vector2(an[2], an[3]); }
                 var r = F("rect");
                 if (r != null) { rt.anchoredPosition = new Vector2(r[0], r[1]); rt.sizeDelta = new Vector2(r[2], r[3]); }
+                if (F("pivot") is float[] pv) rt.pivot = new Vector2(pv[0], pv[1]);
             }
             else if (F("pos") is float[] p) t.localPosition = new Vector3(p[0], p[1], p[2]);
             if (F("scale") is float[] s) t.localScale = new Vector3(s[0], s[1], s[2]);
             if (F("rot") is float[] rot) t.localEulerAngles = new Vector3(rot[0], rot[1], rot[2]);
             foreach (var p in n.EnumerateObject())
-                if (Array.IndexOf(new[] { "name", "active", "ui", "rect", "anchors", "scale", "rot", "pos", "comps", "children" }, p.Name) < 0)
+                if (Array.IndexOf(new[] { "name", "active", "ui", "rect", "anchors", "pivot", "scale", "rot", "pos", "comps", "children" }, p.Name) < 0)
                     Debug.LogError(file + ": unknown key '" + p.Name + "' on " + g.name);
             if (n.TryGetProperty("comps", out var cs))
                 foreach (var c in cs.EnumerateArray())

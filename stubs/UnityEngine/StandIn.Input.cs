@@ -68,7 +68,7 @@ namespace UnityEngine
         // Pointer down, up and click on the object at path, at (x, y) or at its centre; then a frame.
         public static bool Click(string path, float? x = null, float? y = null)
         {
-            var g = Find(path, true);
+            var g = Find(path, true, x, y);
             if (g == null) return false;
             Press(g, x, y);
             Release(g);
@@ -78,7 +78,7 @@ namespace UnityEngine
 
         public static bool Down(string path, float? x = null, float? y = null)
         {
-            var g = Find(path, true);
+            var g = Find(path, true, x, y);
             if (g == null) return false;
             Press(g, x, y);
             Frame();
@@ -174,15 +174,22 @@ namespace UnityEngine
         public static GameObject Find(string path) => Find(path, false);
 
         // With tappable, only objects that take taps: none of the CanvasGroups above blocks raycasts.
-        static GameObject Find(string path, bool tappable)
+        // With a point, as a raycast finds it: the first match whose rect holds the point and whose
+        // graphic, if it has one, takes raycasts; else the first match.
+        static GameObject Find(string path, bool tappable, float? x = null, float? y = null)
         {
             if (string.IsNullOrEmpty(path)) return null;
+            GameObject first = null;
             GameObject Walk(Transform t, string full)
             {
                 if (!t.gameObject.activeSelf) return null;
                 var cg = t.gameObject.GetComponent<CanvasGroup>();
                 if (tappable && cg != null && !cg.blocksRaycasts) return null;
-                if (full == path || full.EndsWith("/" + path, StringComparison.Ordinal)) return t.gameObject;
+                if (full == path || full.EndsWith("/" + path, StringComparison.Ordinal))
+                {
+                    if (!x.HasValue || !y.HasValue || Hit(t.gameObject, new Vector2(x.Value, y.Value))) return t.gameObject;
+                    first ??= t.gameObject;
+                }
                 foreach (var c in t.children.ToArray())
                 {
                     var g = Walk(c, full + "/" + c.name);
@@ -195,7 +202,17 @@ namespace UnityEngine
                 var g = Walk(r.transform, r.name);
                 if (g != null) return g;
             }
-            return null;
+            return first;
+        }
+
+        static bool Hit(GameObject g, Vector2 at)
+        {
+            if (!(g.transform is RectTransform rt)) return false;
+            var gr = g.GetComponent<Graphic>();
+            if (gr != null && !gr.raycastTarget) return false;
+            Vector3 p = rt.position, s = rt.lossyScale;
+            var r = rt.rect;
+            return new Rect(p.x + r.x * s.x, p.y + r.y * s.y, r.width * s.x, r.height * s.y).Contains(at);
         }
 
         // One line per active object showing something: name (with the names of the unshown objects

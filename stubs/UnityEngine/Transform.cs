@@ -1,4 +1,4 @@
-// Stand-in for Unity's Transform and RectTransform: hierarchy, siblings, local and world placement, anchors.
+// Stand-in for Unity's Transform and RectTransform: hierarchy, siblings, local and world placement, anchors and pivot.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -97,19 +97,21 @@ namespace UnityEngine
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
     }
 
-    // The pivot is always the centre. localPosition = anchoredPosition + the offset of the anchors'
-    // centre from the parent's centre; a root measures against the screen.
+    // localPosition = anchoredPosition + the offset of the anchors' point at the pivot from the
+    // parent's pivot (the pivot is the centre unless set); a root measures against the screen.
     public sealed class RectTransform : Transform
     {
         [SerializeField] Vector2 m_AnchoredPosition;
         [SerializeField] Vector2 m_SizeDelta = new Vector2(100, 100);
         [SerializeField] Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         [SerializeField] Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
+        [SerializeField] Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition { get => m_AnchoredPosition; set => m_AnchoredPosition = value; }
         public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
         public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; }
         public Vector2 anchorMax { get => m_AnchorMax; set => m_AnchorMax = value; }
+        public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
 
         Vector2 ParentSize()
         {
@@ -119,7 +121,8 @@ namespace UnityEngine
         Vector2 AnchorOffset()
         {
             var s = ParentSize();
-            return new Vector2(((m_AnchorMin.x + m_AnchorMax.x) / 2 - 0.5f) * s.x, ((m_AnchorMin.y + m_AnchorMax.y) / 2 - 0.5f) * s.y);
+            var pp = m_Parent is RectTransform p ? p.m_Pivot : new Vector2(0.5f, 0.5f);
+            return new Vector2((m_AnchorMin.x + (m_AnchorMax.x - m_AnchorMin.x) * m_Pivot.x - pp.x) * s.x, (m_AnchorMin.y + (m_AnchorMax.y - m_AnchorMin.y) * m_Pivot.y - pp.y) * s.y);
         }
         public Rect rect
         {
@@ -127,7 +130,7 @@ namespace UnityEngine
             {
                 var s = ParentSize();
                 float w = m_SizeDelta.x + (m_AnchorMax.x - m_AnchorMin.x) * s.x, h = m_SizeDelta.y + (m_AnchorMax.y - m_AnchorMin.y) * s.y;
-                return new Rect(-w / 2, -h / 2, w, h);
+                return new Rect(-w * m_Pivot.x, -h * m_Pivot.y, w, h);
             }
         }
 

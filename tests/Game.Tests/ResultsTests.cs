@@ -1,0 +1,254 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Revive, results and the rating prompt as a player meets them after a round, and the record,
+// rating and ad rules they rest on.
+public class ResultsTests : GameTest
+{
+    static SongManager SM { get { return SongManager.instance; } }
+    static bool Shown(string _path) { return Find(_path) != null; }
+
+    /// <summary>A player past the tutorial, with today's 50 coins claimed, on the song list.</summary>
+    void Begin()
+    {
+        Data.GD.guides[1] = 1;
+        Start();
+        Click("Claim");
+    }
+
+    static NotePlay Lowest()
+    {
+        var used = SingleTPool<GameObjPool>.Instance.UsingDic;
+        return new[] { SongManager.NoteImagePath, SongManager.NoteLongImagePath }.Where(used.ContainsKey).SelectMany(k => used[k])
+            .Select(g => g.GetComponent<NotePlay>())
+            .Where(n => n.np == NotePlay.NotePhase.COULDCLICK && n.noteModel != null && !n.noteModel.isVerseNull)
+            .OrderBy(n => n.transform.position.y).FirstOrDefault();
+    }
+
+    /// <summary>Taps the tile under the start tip, then _taps tiles as they come low, then lets one pass the bottom.</summary>
+    static void Round(int _taps)
+    {
+        Vector3 tip = Find("OverCanvas/AttachNoteTex").transform.position;
+        Click("Touch", tip.x, tip.y);
+        Assert.Equal(SongPhase.PLAYING, SM.SPE);
+        for (int i = 0; i < 3000 && _taps > 0; i++)
+        {
+            NotePlay n = Lowest();
+            if (n == null || n.transform.position.y > 700) { StandIn.Frame(); continue; }
+            Vector3 at = n.transform.position + Vector3.up * 20;
+            Assert.True(StandIn.Down("Touch", at.x, at.y));
+            for (int f = 0; f < 240 && !n.noteShort && n.np == NotePlay.NotePhase.CLICKED; f++)
+                StandIn.Frame();
+            StandIn.Up("Touch");
+            _taps--;
+        }
+        for (int i = 0; i < 900 && !Shown("Revive/First") && !Shown("UI_Settlement/Buttons"); i++)
+            StandIn.Frame();
+    }
+
+    /// <summary>From the revive offer (if any) to the results, their buttons shown.</summary>
+    static void ToResults()
+    {
+        if (Shown("Revive/First"))
+            Click("Revive/First/Back");
+        Wait(3);
+        Assert.True(Shown("UI_Settlement/Buttons/Back"));
+    }
+
+    static string Log(Action _act)
+    {
+        TextWriter stdout = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try { _act(); } finally { Console.SetOut(stdout); }
+        Assert.DoesNotContain("[Error]", log.ToString());
+        return log.ToString();
+    }
+
+    [Fact]
+    public void ReviveByVideoGoesOnFromTheStoppedTileAndWithoutOneTheRoundEndsInResults()
+    {
+        Begin();
+        string log = Log(() =>
+        {
+            Click("SongItem_0/UnLock/Play");
+            Round(2);
+            Assert.Equal("5", TextAt("Revive/First/Circle/Time"));
+            Assert.Equal("10", TextAt("Revive/First/Gold/Price"));
+            Wait(2.5f);
+            Assert.Equal("3", TextAt("Revive/First/Circle/Time"));
+            Click("Revive/First/Free");
+            Wait(0.2f);
+            Assert.False(Shown("Revive/First"));
+            Assert.False(Shown("UI_Settlement"));
+            Assert.Equal(SongPhase.OVER, SM.SPE);
+            Wait(6);
+            Assert.False(Shown("UI_Settlement"));
+            Round(1);
+            Assert.Equal(3, SM.totalCore);
+            Wait(6.5f);
+            Assert.True(Shown("UI_Settlement/Buttons/Back"));
+            Assert.Equal("3", TextAt("UI_Settlement/Score/Value"));
+        });
+        Assert.Contains("[ad] closed YOUR_REWARD_VIDEO_SCENE_ID", log);
+        Assert.Contains("[ad] closed YOUR_INTERSTITIAL_SCENE_ID", log);
+
+        Click("UI_Settlement/Buttons/Again");
+        Environment.SetEnvironmentVariable("TGSDK_NO_ADS", "1");
+        log = Log(() => Round(0));
+        Assert.False(Shown("Revive/First"));
+        Assert.True(Shown("UI_Settlement"));
+        Assert.DoesNotContain("[ad]", log);
+    }
+
+    [Fact]
+    public void ReviveByGoldDoublesThePriceAndIsRefusedWhenShort()
+    {
+        Begin();
+        Click("SongItem_0/UnLock/Play");
+        Round(1);
+        foreach (int price in new[] { 10, 20 })
+        {
+            Assert.Equal(price.ToString(), TextAt("Revive/First/Gold/Price"));
+            int gold = Data.GoldCnt;
+            Click("Revive/First/Gold");
+            Assert.Equal(gold - price, Data.GoldCnt);
+            Assert.False(Shown("Revive/First"));
+            Round(1);
+        }
+        Assert.Equal(3, SM.totalCore);
+        Assert.Equal("40", TextAt("Revive/First/Gold/Price"));
+        Click("Revive/First/Gold");
+        Assert.Equal(20, Data.GoldCnt);
+        Assert.True(Shown("Revive/First"));
+        Assert.Equal("Not enough coins.", TextAt("CommonHintDlg/Box/Text"));
+        ToResults();
+
+        NewRun();
+        Start();
+        Assert.Equal("20", TextAt("HomePageTopView/Bar/Gold"));
+    }
+
+    [Fact]
+    public void ResultsSaveABetterRecordKeepAWorseOneAndTheTopBarFollows()
+    {
+        Data.SD.AddSingleSongData(27, 0, 5);
+        Begin();
+        Log(() =>
+        {
+            Click("SongItem_2/UnLock/Play");
+            Round(24);
+            Assert.Equal(1, SM.starcnt);
+            int score = SM.totalCore;
+            ToResults();
+            Assert.Equal(score.ToString(), TextAt("UI_Settlement/Score/Value"));
+            Assert.Equal("Best : " + score, TextAt("UI_Settlement/Best"));
+            Assert.True(Shown("UI_Settlement/Stars/Star1"));
+            Assert.False(Shown("UI_Settlement/Stars/Star2"));
+            Assert.Equal(1, Data.FindSingleSongData(27).starCnt);
+            Assert.Equal(score, Data.FindSingleSongData(27).maxCore);
+
+            Click("UI_Settlement/Buttons/Again");
+            Assert.Equal(27, SM.sc.id);
+            Round(0);
+            ToResults();
+            Assert.Equal("0", TextAt("UI_Settlement/Score/Value"));
+            Assert.Equal("Best : " + score, TextAt("UI_Settlement/Best"));
+            Click("UI_Settlement/Buttons/Back");
+            Wait(1);
+            Assert.Equal("1", TextAt("HomePageTopView/Bar/Stars"));
+            Assert.True(Shown("SongItem_2/UnLock/Play"));
+
+            NewRun();
+            Assert.Equal(score, Data.FindSingleSongData(27).maxCore);
+            Assert.Equal(1, Data.StarCnt);
+            Assert.Equal(2, Data.GED.cnt);
+        });
+    }
+
+    [Fact]
+    public void NextPlaysTheSongAfterThroughAVideoWhenNotOwnedAndRevivesAnAudioSyncedSongFromTheRestartTile()
+    {
+        Data.SyncGoldStar(500);
+        Begin();
+        Click("SongItem_0/UnLock/Play");
+        Round(0);
+        ToResults();
+        Assert.False(Shown("UI_Settlement/Buttons/Next/Ad"));
+        Click("UI_Settlement/Buttons/Next");
+        Assert.Equal(22, SM.sc.id);
+
+        Round(0);
+        ToResults();
+        Assert.True(Shown("UI_Settlement/Buttons/Next/Ad"));
+        Environment.SetEnvironmentVariable("TGSDK_NO_ADS", "1");
+        Click("UI_Settlement/Buttons/Next");
+        Assert.Equal("Video can not be loaded", TextAt("CommonHintDlg/Box/Text"));
+        Assert.Equal(22, SM.sc.id);
+        Environment.SetEnvironmentVariable("TGSDK_NO_ADS", null);
+        Click("UI_Settlement/Buttons/Back");
+        Wait(1);
+
+        Click("SongItem_5/Lock/Ad");
+        Round(0);
+        ToResults();
+        Click("UI_Settlement/Buttons/Next");
+        Assert.Equal(26, SM.sc.id);
+        Assert.True(SimpleSingleton<SongRuntimeManager>.Instance.Method_Mp3);
+        Round(0);
+        Click("Revive/First/Free");
+        Wait(0.2f);
+        Assert.False(Shown("Revive/First"));
+        Assert.DoesNotContain("sound Clockwork Meadow", StandIn.Show());
+        Round(0);
+        Assert.Contains("sound Clockwork Meadow", StandIn.Show());
+        ToResults();
+        Click("UI_Settlement/Buttons/Back");
+        Wait(1);
+
+        Click("SongItem_6/Lock/Pay");
+        Assert.Equal(28, SM.sc.id);
+        Round(0);
+        ToResults();
+        Click("UI_Settlement/Buttons/Next");
+        Assert.Equal(28, SM.sc.id);
+        Assert.True(Shown("UI_Settlement/Buttons/Next"));
+    }
+
+    [Fact]
+    public void RatingPromptAfterThreePlaysOpensTheStorePageOnFiveStarsAndStopsForGood()
+    {
+        Begin();
+        Click("SongItem_0/UnLock/Play");
+        for (int i = 0; i < 2; i++)
+        {
+            Round(0);
+            ToResults();
+            Click("UI_Settlement/Buttons/Again");
+        }
+        Round(40);
+        Assert.Equal(2, SM.starcnt);
+        ToResults();
+        Click("UI_Settlement/Buttons/Back");
+        Assert.True(Shown("GradeView/Panel/Five"));
+        string log = Log(() => Click("GradeView/Panel/Five"));
+        Assert.Contains("market://details?id=", log);
+        Assert.Contains("startActivity", log);
+        Assert.False(Shown("GradeView"));
+        Assert.Equal(1, Data.GED.pop);
+
+        NewRun();
+        Begin();
+        for (int i = 0; i < 3; i++)
+        {
+            Click("SongItem_0/UnLock/Play");
+            Round(40);
+            ToResults();
+            Click("UI_Settlement/Buttons/Back");
+            Assert.False(Shown("GradeView"));
+        }
+    }
+}
