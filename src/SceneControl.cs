@@ -51,6 +51,7 @@ public class SceneControl : MonoBehaviour
             AutoPlaySongControl.Stop();
             foreach (var view in HomeViews)
                 ui.Close(UIManager.CommonUIPath + view);
+            ParentRoot.FindParent(ParentRoot.RootType.ExteralStaticParentRoot).gameObject.SetActive(true);
             SongManager sm = ui.Open<SongManager>(SongManagerPath, EUILayer.Panel1, ParentRoot.FindParent(ParentRoot.RootType.SongDisplayParentRoot));
             // A finished round moves the view off screen; it comes back in place for the next one.
             sm.transform.localPosition = Vector3.zero;
@@ -67,8 +68,10 @@ public class SceneControl : MonoBehaviour
             }
             gm.gameStep = GameStep.UI;
             gm.toggle_valid = true;
-            // A round moves the home roots off screen; they come back as the scene's own layout.
+            // A round moves the home roots off screen and leaves its lane lines; the home screen
+            // comes back as the scene's own layout.
             ParentRoot.FindParent(ParentRoot.RootType.ExteralParentRoot).localPosition = Vector3.zero;
+            ParentRoot.FindParent(ParentRoot.RootType.ExteralStaticParentRoot).gameObject.SetActive(false);
             ui.Open<HomePageTopView>(UIManager.CommonUIPath + "HomePageTopView", EUILayer.MainUI, ParentRoot.FindParent(ParentRoot.RootType.UIParentRoot));
             ui.Open<HomePageBottomView>(UIManager.CommonUIPath + "HomePageBottomView", EUILayer.MainUI, ParentRoot.FindParent(ParentRoot.RootType.ExteralParentRoot));
             DataManager dm = SimpleSingleton<DataManager>.Instance;
