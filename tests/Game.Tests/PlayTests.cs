@@ -14,8 +14,8 @@ public abstract class PlayTest : GameTest
     /// <summary>The tiles on the board waiting for a tap, lowest first.</summary>
     protected static List<NotePlay> Waiting()
     {
-        GameObjPool pool = SingleTPool<GameObjPool>.Instance;
-        return pool.UsingDic[SongManager.NoteImagePath].Concat(pool.UsingDic[SongManager.NoteLongImagePath])
+        var used = SingleTPool<GameObjPool>.Instance.UsingDic;
+        return new[] { SongManager.NoteImagePath, SongManager.NoteLongImagePath }.Where(used.ContainsKey).SelectMany(k => used[k])
             .Select(g => g.GetComponent<NotePlay>())
             .Where(n => n.np == NotePlay.NotePhase.COULDCLICK && n.noteModel != null && !n.noteModel.isVerseNull)
             .OrderBy(n => n.transform.position.y).ToList();

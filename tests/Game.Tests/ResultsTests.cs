@@ -6,9 +6,8 @@ using Xunit;
 
 // Revive, results and the rating prompt as a player meets them after a round, and the record,
 // rating and ad rules they rest on.
-public class ResultsTests : GameTest
+public class ResultsTests : PlayTest
 {
-    static SongManager SM { get { return SongManager.instance; } }
     static bool Shown(string _path) { return Find(_path) != null; }
 
     /// <summary>A player past the tutorial, with today's 50 coins claimed, on the song list.</summary>
@@ -18,15 +17,6 @@ public class ResultsTests : GameTest
         Start();
         if (Shown("Claim"))
             Click("Claim");
-    }
-
-    static NotePlay Lowest()
-    {
-        var used = SingleTPool<GameObjPool>.Instance.UsingDic;
-        return new[] { SongManager.NoteImagePath, SongManager.NoteLongImagePath }.Where(used.ContainsKey).SelectMany(k => used[k])
-            .Select(g => g.GetComponent<NotePlay>())
-            .Where(n => n.np == NotePlay.NotePhase.COULDCLICK && n.noteModel != null && !n.noteModel.isVerseNull)
-            .OrderBy(n => n.transform.position.y).FirstOrDefault();
     }
 
     static void TapStart()
@@ -42,7 +32,7 @@ public class ResultsTests : GameTest
         TapStart();
         for (int i = 0; i < 3000 && _taps > 0; i++)
         {
-            NotePlay n = Lowest();
+            NotePlay n = Waiting().FirstOrDefault();
             if (n == null || n.transform.position.y > 700) { StandIn.Frame(); continue; }
             Vector3 at = n.transform.position + Vector3.up * 20;
             Assert.True(StandIn.Down("Touch", at.x, at.y));
