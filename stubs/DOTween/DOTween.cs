@@ -21,7 +21,6 @@ namespace DG.Tweening
     public static class DOTween
     {
         static readonly List<Tween> active = new List<Tween>();
-        static int lastFrame = -1;
 
         public static Sequence Sequence() { return Add(new Sequence()); }
 
@@ -32,9 +31,10 @@ namespace DG.Tweening
 
         internal static T Add<T>(T t) where T : Tween
         {
-            Sync();
             StandIn.FrameUpdate -= Update;
             StandIn.FrameUpdate += Update;
+            StandIn.Resetting -= active.Clear;
+            StandIn.Resetting += active.Clear;
             t.startTime = Time.time;
             active.Add(t);
             return t;
@@ -42,14 +42,8 @@ namespace DG.Tweening
 
         internal static void Remove(Tween t) { active.Remove(t); }
 
-        internal static List<Tween> Active() { Sync(); return new List<Tween>(active); }
-
-        // The engine's Reset sets the frame count back to 0: tweens from before it are dropped unseen.
-        static void Sync()
-        {
-            if (Time.frameCount < lastFrame) active.Clear();
-            lastFrame = Time.frameCount;
-        }
+        // The engine's Reset drops the tweens of the old scene unseen.
+        internal static List<Tween> Active() { return new List<Tween>(active); }
 
         // A tween's time is the engine time since its creation, so one made during a frame's
         // Update first moves on the next frame.

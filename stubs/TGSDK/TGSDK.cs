@@ -56,16 +56,23 @@ namespace Together
             showFrame = Time.frameCount;
             StandIn.FrameUpdate -= Update;
             StandIn.FrameUpdate += Update;
+            StandIn.Resetting -= Drop;
+            StandIn.Resetting += Drop;
         }
 
-        // An ad shown before the engine's Reset (the frame count went back) is dropped.
+        // An ad shown before the engine's Reset is dropped.
+        static void Drop()
+        {
+            showing = null;
+            StandIn.FrameUpdate -= Update;
+        }
+
         static void Update()
         {
             if (showing == null || Time.frameCount == showFrame) return;
             string scene = showing;
             showing = null;
             StandIn.FrameUpdate -= Update;
-            if (Time.frameCount < showFrame) return;
             if (!CouldShowAd(scene))
             {
                 Debug.Log("[ad] failed " + scene);

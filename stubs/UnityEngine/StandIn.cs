@@ -33,6 +33,9 @@ namespace UnityEngine
         // Raised once a frame after the coroutines resume and before LateUpdate (tweens advance here).
         public static event Action FrameUpdate;
 
+        // Raised by Reset, so the other stand-ins drop what they hold for the old scene.
+        public static event Action Resetting;
+
         public static void Frame()
         {
             inFrame = true;
@@ -61,6 +64,7 @@ namespace UnityEngine
         // Destroys every object and clears the engine's own state; the save and assets folders stay.
         public static void Reset()
         {
+            Resetting?.Invoke();
             Engine.Clear();
             Coroutine.Clear();
             Time.frames = 0;
