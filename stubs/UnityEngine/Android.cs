@@ -1,5 +1,6 @@
 // Stand-in for Unity's AndroidJavaObject/AndroidJavaClass: prints what the device is asked to do.
-// Results are plain defaults: an object handle for objects, and "en"/"US" for the locale's codes.
+// Results are plain defaults: an object handle for objects, "en"/"US" for the locale's codes, and
+// the intent action's value for Intent.ACTION_VIEW.
 using System.Linq;
 
 namespace UnityEngine
@@ -25,6 +26,7 @@ namespace UnityEngine
             if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(what, true);
             if (typeof(T) == typeof(string) && member == "getLanguage") return (T)(object)"en";
             if (typeof(T) == typeof(string) && member == "getCountry") return (T)(object)"US";
+            if (typeof(T) == typeof(string) && member == "ACTION_VIEW") return (T)(object)"android.intent.action.VIEW";
             return default;
         }
 

@@ -9,6 +9,9 @@ namespace UnityEngine
     public enum SystemLanguage
     {
         English = 10,
+        ChineseSimplified,
+        Spanish,
+        Unknown,
     }
 
     public static class Application
@@ -18,7 +21,17 @@ namespace UnityEngine
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        // The phone's language is the setting GAME_LANGUAGE (English when unset); a name this enum
+        // lacks answers Unknown.
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                var name = System.Environment.GetEnvironmentVariable("GAME_LANGUAGE");
+                if (string.IsNullOrEmpty(name)) return SystemLanguage.English;
+                return System.Array.IndexOf(System.Enum.GetNames(typeof(SystemLanguage)), name) >= 0 ? System.Enum.Parse<SystemLanguage>(name) : SystemLanguage.Unknown;
+            }
+        }
         public static string dataPath => StandIn.AssetsRoot;
         public static string streamingAssetsPath => StandIn.AssetsRoot + "/StreamingAssets";
         public static string persistentDataPath => StandIn.SaveDir;

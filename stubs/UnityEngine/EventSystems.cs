@@ -1,12 +1,15 @@
 // Stand-in for Unity's UnityEngine.EventSystems: the pointer event data and the handler interfaces
-// the driver (StandIn.Click/Down/Up) delivers to, and EventTrigger. Nothing is raycast: the player
-// names the object pressed.
+// the driver (StandIn.Click/Down/Up/Drag) delivers to, and EventTrigger. The driver finds the
+// object under the pointer.
 namespace UnityEngine.EventSystems
 {
     public interface IEventSystemHandler { }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
     public abstract class UIBehaviour : MonoBehaviour
     {
@@ -26,6 +29,7 @@ namespace UnityEngine.EventSystems
         public Vector2 delta { get; set; }
         public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
+        public GameObject pointerDrag { get; set; }
         public RaycastResult pointerPressRaycast { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
     }
@@ -38,7 +42,7 @@ namespace UnityEngine.EventSystems
     }
 
     // The editor's entries of an EventTrigger are the prefab's "listeners" (PersistentCall).
-    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public virtual void OnPointerEnter(PointerEventData eventData) { }
         public virtual void OnPointerExit(PointerEventData eventData) { }

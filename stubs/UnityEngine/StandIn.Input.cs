@@ -1,6 +1,7 @@
-// Stand-in for the player's touch screen and keys: the driver's command loop, pointer events
-// delivered as Unity's event system does (to the nearest object up the tree with a handler), finding
-// an object by its path, and the screen printed as text.
+// Stand-in for the player's touch screen and keys: the driver's command loop, pointer events sent to
+// the topmost raycast target under the finger and delivered as Unity's event system does (to the
+// nearest object up the tree with a handler), finding an object by its path, and the screen printed
+// as text.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,7 +18,7 @@ namespace UnityEngine
         static GameObject pressClick;       // the click handler under it when it went down
 
         // One command a line: wait <s>, click <path> [x y], down <path> [x y], up <path>,
-        // key <KeyCode>, show, quit. Stops at quit, at Application.Quit or at the end of input.
+        // drag <path> <dx> <dy>, key <KeyCode>, show, quit. Stops at quit, at Application.Quit or at the end of input.
         public static void Run(TextReader input, TextWriter output)
         {
             Frame();
@@ -36,8 +37,12 @@ namespace UnityEngine
                         break;
                     case "click":
                     case "down":
+                    case "drag":
                         var (path, x, y) = PathAndPoint(arg);
-                        if (!(cmd == "click" ? Click(path, x, y) : Down(path, x, y))) output.WriteLine(cmd + ": no object that takes taps matches '" + path + "'");
+                        if (cmd == "drag" && !x.HasValue) output.WriteLine("drag: no distance dx dy after '" + path + "'");
+                        else if (cmd != "drag" && x.HasValue && !OnScreen(new Vector2(x.Value, y.Value))) output.WriteLine(cmd + ": the point " + x + " " + y + " is off the screen");
+                        else if (!(cmd == "click" ? Click(path, x, y) : cmd == "down" ? Down(path, x, y) : Drag(path, x.Value, y.Value)))
+                            output.WriteLine(cmd + ": no object that takes taps matches '" + path + "'" + (cmd == "drag" || !x.HasValue ? " at its centre" : " at that point"));
                         break;
                     case "up":
                         if (press == null) output.WriteLine("up: nothing is pressed");
@@ -66,21 +71,42 @@ namespace UnityEngine
 
         // ---- pointer and keys ----
         // Pointer down, up and click on the object at path, at (x, y) or at its centre; then a frame.
+        // False when the tap would not reach it (see Tap).
         public static bool Click(string path, float? x = null, float? y = null)
         {
-            var g = Find(path, true, x, y);
-            if (g == null) return false;
-            Press(g, x, y);
-            Release(g);
+            var hit = Tap(path, x, y, out var at);
+            if (hit == null) return false;
+            Press(hit, at);
+            Release(hit);
             Frame();
             return true;
         }
 
         public static bool Down(string path, float? x = null, float? y = null)
         {
-            var g = Find(path, true, x, y);
-            if (g == null) return false;
-            Press(g, x, y);
+            var hit = Tap(path, x, y, out var at);
+            if (hit == null) return false;
+            Press(hit, at);
+            Frame();
+            return true;
+        }
+
+        // Pointer down at the object's centre, begin drag, one drag by (dx, dy), pointer up and end
+        // drag, in the order Unity sends them; a drag ends in no click. Then a frame.
+        public static bool Drag(string path, float dx, float dy)
+        {
+            var hit = Tap(path, null, null, out var at);
+            if (hit == null) return false;
+            Press(hit, at);
+            var data = press;
+            press = null;
+            data.pointerDrag = Execute(Handler(hit, "BeginDrag"), "BeginDrag", data);
+            data.delta = new Vector2(dx, dy);
+            data.position = at + data.delta;
+            Execute(data.pointerDrag, "Drag", data);
+            Execute(data.pointerPress, "PointerUp", data);
+            Execute(data.pointerDrag, "EndDrag", data);
+            pressClick = null;
             Frame();
             return true;
         }
@@ -103,10 +129,9 @@ namespace UnityEngine
             Frame();
         }
 
-        static void Press(GameObject g, float? x, float? y)
+        // The pointer goes down at the point on g, the raycast target hit there.
+        static void Press(GameObject g, Vector2 at)
         {
-            var at = g.transform.position;
-            if (x.HasValue && y.HasValue) at = new Vector3(x.Value, y.Value, at.z);
             var hit = new RaycastResult { gameObject = g, worldPosition = at, screenPosition = at };
             press = new PointerEventData { position = at, pointerEnter = g, pointerPressRaycast = hit, pointerCurrentRaycast = hit };
             pressClick = Handler(g, "PointerClick");
@@ -136,7 +161,15 @@ namespace UnityEngine
             if (c.destroyed) return false;
             if (c is PersistentCall p) return p.Fires(evt);
             if (c is Behaviour b && !b.isActiveAndEnabled) return false;
-            return evt == "PointerDown" ? c is IPointerDownHandler : evt == "PointerUp" ? c is IPointerUpHandler : c is IPointerClickHandler;
+            return evt switch
+            {
+                "PointerDown" => c is IPointerDownHandler,
+                "PointerUp" => c is IPointerUpHandler,
+                "PointerClick" => c is IPointerClickHandler,
+                "BeginDrag" => c is IBeginDragHandler,
+                "Drag" => c is IDragHandler,
+                _ => c is IEndDragHandler,
+            };
         }
 
         // The nearest object from g up to the root with a handler for the event.
@@ -162,7 +195,10 @@ namespace UnityEngine
                 {
                     if (evt == "PointerDown") ((IPointerDownHandler)c).OnPointerDown(data);
                     else if (evt == "PointerUp") ((IPointerUpHandler)c).OnPointerUp(data);
-                    else ((IPointerClickHandler)c).OnPointerClick(data);
+                    else if (evt == "PointerClick") ((IPointerClickHandler)c).OnPointerClick(data);
+                    else if (evt == "BeginDrag") ((IBeginDragHandler)c).OnBeginDrag(data);
+                    else if (evt == "Drag") ((IDragHandler)c).OnDrag(data);
+                    else ((IEndDragHandler)c).OnEndDrag(data);
                 }
                 catch (Exception e) { Engine.Report(e); }
             }
@@ -171,48 +207,93 @@ namespace UnityEngine
 
         // ---- finding and showing ----
         // The first active object, in tree order, whose path from the scene root ends with path at a '/'.
-        public static GameObject Find(string path) => Find(path, false);
-
-        // With tappable, only objects that take taps: none of the CanvasGroups above blocks raycasts.
-        // With a point, as a raycast finds it: the first match whose rect holds the point and whose
-        // graphic, if it has one, takes raycasts; else the first match.
-        static GameObject Find(string path, bool tappable, float? x = null, float? y = null)
+        public static GameObject Find(string path)
         {
             if (string.IsNullOrEmpty(path)) return null;
-            GameObject first = null;
-            GameObject Walk(Transform t, string full)
+            GameObject Walk(Transform t)
             {
                 if (!t.gameObject.activeSelf) return null;
-                var cg = t.gameObject.GetComponent<CanvasGroup>();
-                if (tappable && cg != null && !cg.blocksRaycasts) return null;
-                if (full == path || full.EndsWith("/" + path, StringComparison.Ordinal))
-                {
-                    if (!x.HasValue || !y.HasValue || Hit(t.gameObject, new Vector2(x.Value, y.Value))) return t.gameObject;
-                    first ??= t.gameObject;
-                }
+                if (Matches(t, path)) return t.gameObject;
                 foreach (var c in t.children.ToArray())
                 {
-                    var g = Walk(c, full + "/" + c.name);
+                    var g = Walk(c);
                     if (g != null) return g;
                 }
                 return null;
             }
             foreach (var r in Engine.Roots())
             {
-                var g = Walk(r.transform, r.name);
+                var g = Walk(r.transform);
                 if (g != null) return g;
             }
-            return first;
+            return null;
         }
 
-        static bool Hit(GameObject g, Vector2 at)
+        static bool Matches(Transform t, string path)
         {
-            if (!(g.transform is RectTransform rt)) return false;
-            var gr = g.GetComponent<Graphic>();
-            if (gr != null && !gr.raycastTarget) return false;
-            Vector3 p = rt.position, s = rt.lossyScale;
-            var r = rt.rect;
-            return new Rect(p.x + r.x * s.x, p.y + r.y * s.y, r.width * s.x, r.height * s.y).Contains(at);
+            var full = t.name;
+            for (var p = t.parent; p != null; p = p.parent) full = p.name + "/" + full;
+            return full == path || full.EndsWith("/" + path, StringComparison.Ordinal);
+        }
+
+        // Where a tap on path lands, as Unity's event system finds it: the topmost raycast target
+        // under the finger, which must be an object matching path or lie under one. With a point,
+        // the target at that point (none off the screen); without, the first match in tree order
+        // whose rect's centre has such a target. Null when the tap reaches no match.
+        static GameObject Tap(string path, float? x, float? y, out Vector2 at)
+        {
+            at = default;
+            if (string.IsNullOrEmpty(path)) return null;
+            if (x.HasValue && y.HasValue)
+            {
+                at = new Vector2(x.Value, y.Value);
+                var hit = OnScreen(at) ? TopAt(at) : null;
+                for (var t = hit?.transform; t != null; t = t.parent)
+                    if (Matches(t, path)) return hit;
+                return null;
+            }
+            GameObject found = null;
+            Vector2 point = default;
+            void Walk(Transform t)
+            {
+                if (found != null || !t.gameObject.activeSelf) return;
+                if (t is RectTransform rt && Matches(t, path))
+                {
+                    var c = rt.WorldRect().center;
+                    var hit = OnScreen(c) ? TopAt(c) : null;
+                    for (var h = hit?.transform; h != null; h = h.parent)
+                        if (h == t) { found = hit; point = c; return; }
+                }
+                foreach (var c in t.children.ToArray()) Walk(c);
+            }
+            foreach (var r in Engine.Roots()) Walk(r.transform);
+            at = point;
+            return found;
+        }
+
+        static bool OnScreen(Vector2 p) => p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
+
+        // The topmost raycast target at the point: the last object drawn (in tree order) with an
+        // enabled graphic that takes raycasts and holds the point, under no CanvasGroup that blocks
+        // raycasts and inside every RectMask2D above it.
+        static GameObject TopAt(Vector2 at)
+        {
+            GameObject top = null;
+            void Walk(Transform t)
+            {
+                var g = t.gameObject;
+                if (!g.activeSelf) return;
+                var cg = g.GetComponent<CanvasGroup>();
+                if (cg != null && cg.enabled && !cg.blocksRaycasts) return;
+                var rt = t as RectTransform;
+                var mask = g.GetComponent<UI.RectMask2D>();
+                if (rt != null && mask != null && mask.enabled && !rt.WorldRect().Contains(at)) return;
+                var gr = g.GetComponent<Graphic>();
+                if (rt != null && gr != null && gr.enabled && gr.raycastTarget && rt.WorldRect().Contains(at)) top = g;
+                foreach (var c in t.children.ToArray()) Walk(c);
+            }
+            foreach (var r in Engine.Roots()) Walk(r.transform);
+            return top;
         }
 
         // One line per active object showing something: name (with the names of the unshown objects

@@ -134,6 +134,14 @@ namespace UnityEngine
             }
         }
 
+        // The rect on the screen (rotation aside).
+        internal Rect WorldRect()
+        {
+            Vector3 p = position, s = lossyScale;
+            var r = rect;
+            return new Rect(p.x + r.x * s.x, p.y + r.y * s.y, r.width * s.x, r.height * s.y);
+        }
+
         internal override Vector3 GetLocalPosition()
         {
             var o = AnchorOffset();

@@ -137,14 +137,21 @@ namespace UnityEngine.UI
 
         public virtual void StopMovement() { }
         public virtual void OnBeginDrag(PointerEventData eventData) { }
+        // The content follows the drag's delta on its axes, as far as its ends allow: its edges stay
+        // outside the view's (this object's rect), and content that fits in the view does not move.
         public virtual void OnDrag(PointerEventData eventData)
         {
             if (m_Content == null || !IsActive()) return;
+            Rect v = ((RectTransform)transform).WorldRect(), c = m_Content.WorldRect();
             var d = eventData.delta;
-            m_Content.anchoredPosition += new Vector2(m_Horizontal ? d.x : 0, m_Vertical ? d.y : 0);
+            m_Content.anchoredPosition += new Vector2(m_Horizontal ? Limit(d.x, v.xMax - c.xMax, v.xMin - c.xMin) : 0, m_Vertical ? Limit(d.y, v.yMax - c.yMax, v.yMin - c.yMin) : 0);
         }
+        static float Limit(float d, float low, float high) => low > high ? 0 : Mathf.Clamp(d, low, high);
         public virtual void OnEndDrag(PointerEventData eventData) { }
     }
+
+    // Clips what its children take: a tap outside its rect reaches none of them.
+    public class RectMask2D : UIBehaviour { }
 
     // Layout is not computed: positions are what the prefabs and the code set.
     public static class LayoutRebuilder

@@ -51,7 +51,7 @@ public class ComponentTests : GameTest
     [Fact]
     public void RewardCardsFlipOnClickAndCreditTheirRewardOnce()
     {
-        Start();
+        StartHome();
         Click("SongItem_0/UnLock/Play");
         Assert.True(SongManager.instance != null);
         Transform pop = ParentRoot.FindParent(ParentRoot.RootType.PopParentRoot);
@@ -64,7 +64,7 @@ public class ComponentTests : GameTest
         {
             GameObject go = SimpleSingleton<LoadManager>.Instance.LoadObj("Prefabs/RewardCard");
             go.name = "Card" + i;
-            MyTools.BindChild(pop, go, new int[] { (i - 1) * 320, 0, 0 }, false);
+            MyTools.BindChild(pop, go, new int[] { i * 260 - 390, 0, 0 }, false);
             cards.Add(go.GetComponent<RewardCardInfo>());
         }
         StandIn.Frame();
@@ -79,12 +79,12 @@ public class ComponentTests : GameTest
             Click("Card" + i + "/Card");
         // A flipping card turns under the 3D root; clicks on it, or on it face up, are ignored.
         Wait(0.3f);
-        Click("ParentRoot3D/Card");
+        Assert.False(StandIn.Click("ParentRoot3D/Card"));
         Wait(2f);
         for (int i = 0; i < 4; i++)
-            Click("Card" + i + "/Card");
+            StandIn.Click("Card" + i + "/Card");
         Wait(1f);
-        Assert.Equal(50, Data.GoldCnt);
+        Assert.Equal(100, Data.GoldCnt);
         Assert.Equal(2, Data.StarCnt);
         Assert.True(Data.isSongHaved(23));
         Assert.Equal(new[] { "Song 23", "StarLignt 2", "Gold 50" }, touched.ToArray());
@@ -101,13 +101,13 @@ public class ComponentTests : GameTest
         Wait(10f);
         Assert.Null(Find("CanvasClipBoard/Gold"));
         Assert.Null(Find("CanvasClipBoard/Star"));
-        Assert.Equal(50, Data.GoldCnt);
+        Assert.Equal(100, Data.GoldCnt);
     }
 
     [Fact]
     public void CoinDisplaysSpreadFiveCoinsThatFlyToTheGoalAndGo()
     {
-        Start();
+        StartHome();
         GoldSpecialDisplay gsd = SimpleSingleton<UIManager>.Instance.Open<GoldSpecialDisplay>("Prefabs/UI/GoldSpecialDisplay", EUILayer.FlyWord, ParentRoot.FindParent(ParentRoot.RootType.PopParentRoot));
         gsd.DisplayGold();
         Wait(0.4f);
@@ -127,8 +127,8 @@ public class ComponentTests : GameTest
     [Fact]
     public void HintFadesInStaysFadesOutAndGoes()
     {
-        Start();
-        Click("SongItem_3/Lock/Pay");
+        StartHome();
+        Click("SongItem_6/Lock/Pay");
         CanvasGroup cg = Find("CommonHintDlg").GetComponent<CanvasGroup>();
         Assert.Equal("Not enough coins.", TextAt("CommonHintDlg/Box/Text"));
         Assert.InRange(cg.alpha, 0.01f, 0.99f);

@@ -34,6 +34,15 @@ public abstract class GameTest : IDisposable
         StandIn.Frame();
     }
 
+    /// <summary>The start, with today's sign-in claimed (50 coins) so that its pop-up leaves the home screen.</summary>
+    protected void StartHome()
+    {
+        Start();
+        Click("UI_Sign/Panel/Claim");
+        Wait(1f);
+        Assert.Null(Find("UI_Sign/Panel"));
+    }
+
     protected static void Wait(float _seconds) { StandIn.Wait(_seconds); }
 
     protected static void Click(string _path, float? _x = null, float? _y = null)

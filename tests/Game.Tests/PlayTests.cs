@@ -23,10 +23,10 @@ public abstract class PlayTest : GameTest
 
     protected int holds, holdsGrown, chorusHeard;
 
-    /// <summary>Taps a short tile a little above its bottom edge; holds a long one until it is played out.</summary>
+    /// <summary>Taps a short tile at its drawn centre; holds a long one at its head's centre until it is played out.</summary>
     protected void Tap(NotePlay _np)
     {
-        Vector3 at = _np.transform.position + Vector3.up * 20;
+        Vector3 at = _np.transform.position + Vector3.up * SM.spriteHeight * 0.5f;
         if (_np.noteShort)
         {
             Click("Board/NoteImage/Touch", at.x, at.y);
@@ -67,12 +67,6 @@ public abstract class PlayTest : GameTest
         Wait(0.5f);
     }
 
-    protected void StartGame()
-    {
-        Start();
-        Click("UI_Sign/Panel/Claim");
-    }
-
     protected static int Count(string _screen, string _what)
     {
         return _screen.Split('\n').Count(l => l.Contains(_what));
@@ -84,7 +78,7 @@ public class PlayTests : PlayTest
     [Fact]
     public void ASongWaitsOnItsStartTileThenTapsHoldsScoreAndStarsRunIntoTheEndlessPass()
     {
-        StartGame();
+        StartHome();
         OpenRow(0);
         Assert.Equal("Morning Lantern", SM.sc.name);
         Assert.Equal(SongPhase.STARTING, SM.SPE);
@@ -130,7 +124,7 @@ public class PlayTests : PlayTest
     [Fact]
     public void ATapBesideATileEndsTheRoundAndAFirstTimerPlaysTheTutorialThenTheSongAgain()
     {
-        StartGame();
+        StartHome();
         OpenRow(0);
         Tap(Waiting().First());
         Play(1);
@@ -172,7 +166,7 @@ public class PlayTests : PlayTest
     [Fact]
     public void ATilePassingTheBottomEndsTheRoundOnceAndAGuidedPlayerGetsTheReviveOfferElseTheResults()
     {
-        StartGame();
+        StartHome();
         Data.SyncGuide(1, 1);
         OpenRow(1);
         Tap(Waiting().First());
@@ -198,7 +192,7 @@ public class PlayTests : PlayTest
     [Fact]
     public void BackLeavesARoundThatHasNotStartedByButtonOrKeyAndNotOneThatHasWhereMutedTapsPlayNoNotes()
     {
-        StartGame();
+        StartHome();
         OpenRow(0);
         Click("PlayBar/Normal/Back");
         Wait(0.1f);
@@ -228,7 +222,7 @@ public class PlayTests : PlayTest
     [Fact]
     public void TheAudioSyncedModePlaysTheMusicTimesTheTilesToItPulsesTheLineAndPopsPerfectOnIt()
     {
-        StartGame();
+        StartHome();
         SimpleSingleton<GlobalManager>.Instance.sc_temp = SimpleSingleton<CsvConfigTables>.Instance.SongCsvDic[26];
         SceneControl.instance.TransiteScene(SceneControl.Fight, false);
         Wait(0.5f);
@@ -373,7 +367,7 @@ public class PlayRuleTests : PlayTest
     [Fact]
     public void StarsFillByTheShareOfNotesAndAreThreeAtTheEnd()
     {
-        StartGame();
+        StartHome();
         OpenRow(0);
         Image[] stars = SM.starCtl.imageArray;
         Assert.Equal(56, SM.sm.noteCnt);

@@ -16,7 +16,10 @@ public class ResultsTests : PlayTest
         Data.GD.guides[1] = 1;
         Start();
         if (Shown("Claim"))
+        {
             Click("Claim");
+            Wait(1f);
+        }
     }
 
     static void TapStart()
@@ -26,15 +29,16 @@ public class ResultsTests : PlayTest
         Assert.Equal(SongPhase.PLAYING, SM.SPE);
     }
 
-    /// <summary>Taps the tile under the start tip, then _taps tiles as they come low, then lets one pass the bottom.</summary>
-    static void Round(int _taps)
+    /// <summary>Taps the tile under the start tip (unless started already), then _taps tiles as they come low, then lets one pass the bottom.</summary>
+    static void Round(int _taps, bool _started = false)
     {
-        TapStart();
+        if (!_started)
+            TapStart();
         for (int i = 0; i < 3000 && _taps > 0; i++)
         {
             NotePlay n = Waiting().FirstOrDefault();
             if (n == null || n.transform.position.y > 700) { StandIn.Frame(); continue; }
-            Vector3 at = n.transform.position + Vector3.up * 20;
+            Vector3 at = n.transform.position + Vector3.up * SM.spriteHeight * 0.5f;
             Assert.True(StandIn.Down("Touch", at.x, at.y));
             for (int f = 0; f < 240 && !n.noteShort && n.np == NotePlay.NotePhase.CLICKED; f++)
                 StandIn.Frame();
@@ -210,17 +214,19 @@ public class ResultsTests : PlayTest
             Assert.DoesNotContain("sound Clockwork Meadow", StandIn.Show());
             TapStart();
             Assert.Contains("sound Clockwork Meadow", StandIn.Show());
-            Round(0);
+            Round(0, true);
             ToResults();
             Click("UI_Settlement/Buttons/Back");
             Wait(1);
 
-            Click("SongItem_6/Lock/Pay");
-            Assert.Equal(28, SM.sc.id);
+            // The last song has no next one.
+            Assert.True(StandIn.Drag("SongItem_3", 0, 1000));
+            Click("SongItem_1/Lock/Ad");
+            Assert.Equal(32, SM.sc.id);
             Round(0);
             ToResults();
             Click("UI_Settlement/Buttons/Next");
-            Assert.Equal(28, SM.sc.id);
+            Assert.Equal(32, SM.sc.id);
             Assert.True(Shown("UI_Settlement/Buttons/Next"));
         });
     }

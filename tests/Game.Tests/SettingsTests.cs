@@ -16,7 +16,7 @@ public class SettingsTests : GameTest
     [Fact]
     public void TabsSwitchTheViewsAndTheBackKeyGoesBackThenQuits()
     {
-        Start();
+        StartHome();
         GameObject songs = Find("SongCardListView");
         Click("SongItem_0/Listen");
         Wait(1);
@@ -50,7 +50,7 @@ public class SettingsTests : GameTest
     [Fact]
     public void ChosenLanguageRelocalizesEveryTextAtOnceAndIsKept()
     {
-        Start();
+        StartHome();
         Click("SettingTab");
         Assert.Equal("Language", TextAt("Language/Title"));
         Assert.Equal("ChineseSimplified", Find("LanguageItem_1/Icon").GetComponent<Image>().sprite.name);
@@ -63,7 +63,6 @@ public class SettingsTests : GameTest
         Assert.Equal("Idioma", TextAt("Language/Title"));
         Assert.Equal("Elegido", TextAt("LanguageItem_2/Toggle/Selected"));
         Assert.Equal("Ajustes", TextAt("SettingTab/Label"));
-        Assert.Equal("Recompensa diaria", TextAt("UI_Sign/Panel/Title"));
         Assert.Equal(10, Data.STD.languageid);
 
         NewRun();
@@ -76,8 +75,8 @@ public class SettingsTests : GameTest
     [Fact]
     public void InstrumentsAreBoughtWhenTheBalanceAllowsAndTheChosenOneIsKept()
     {
-        Data.SyncGoldStar(49, 1);
-        Start();
+        Data.SyncGoldStar(-1, 1);
+        StartHome();
         Click("SettingTab");
         // Listed last first: violin (6 stars), harp (50 coins), piano (free, owned at once, chosen).
         Assert.Equal("Harp", TextAt("MusicalItem_1/Name"));
@@ -131,7 +130,7 @@ public class SettingsTests : GameTest
     [Fact]
     public void SoundSwitchSilencesTheGameAndIsKept()
     {
-        Start();
+        StartHome();
         Click("SettingTab");
         Click("EtcItem1_0/Toggle/Tap");
         Assert.True(Global.isMute);

@@ -15,15 +15,6 @@ public class SongListTests : GameTest
         return names.ToArray();
     }
 
-    /// <summary>The start, with today's sign-in claimed (50 coins) so the pop-up leaves the list.</summary>
-    void StartHome()
-    {
-        Start();
-        Click("UI_Sign/Panel/Claim");
-        Wait(1f);
-        Assert.Null(Find("UI_Sign/Panel"));
-    }
-
     static float Alpha(string _path) { return Find(_path).GetComponent<CanvasGroup>().alpha; }
 
     static SongConfig Song(int _id) { return SimpleSingleton<CsvConfigTables>.Instance.SongCsvDic[_id]; }
@@ -34,7 +25,7 @@ public class SongListTests : GameTest
     public void TabsSwitchTheListOwnedSongsFirstAndTheSelectedTabOnlySounds()
     {
         StartHome();
-        Assert.Equal(new[] { "Morning Lantern", "Paper Boats", "Lemon Tree Lane", "Copper Kettle Waltz", "Starlit Ferry", "Rainy Attic", "Velvet Comet" }, Rows());
+        Assert.Equal(new[] { "Morning Lantern", "Paper Boats", "Lemon Tree Lane", "Copper Kettle Waltz", "Starlit Ferry", "Rainy Attic", "Velvet Comet", "Harbor Lights", "Maple Staircase" }, Rows());
         Assert.Equal(GameScene.Width / 2, Find("SongItem_0").transform.position.x);
         Assert.Equal(1, Alpha("SongItem_0/UnLock"));
         Assert.Equal("50", TextAt("SongItem_3/Lock/Pay/Price"));
@@ -47,10 +38,10 @@ public class SongListTests : GameTest
 
         // Hard: the rows are reused for the tab's songs and show each one's own state.
         Click("Tab3");
-        Assert.Equal(new[] { "Lemon Tree Lane", "Starlit Ferry", "Rainy Attic", "Velvet Comet" }, Rows());
+        Assert.Equal(new[] { "Lemon Tree Lane", "Starlit Ferry", "Rainy Attic", "Velvet Comet", "Harbor Lights", "Maple Staircase", "Quiet Orchard", "Tin Soldier March" }, Rows());
         Assert.Equal("3", TextAt("SongItem_1/Lock/Pay/Price"));
         Assert.Equal(0, Alpha("SongItem_1/UnLock"));
-        Assert.Null(Find("SongItem_4/Name"));
+        Assert.Null(Find("SongItem_8/Name"));
 
         // A click on the selected tab sounds and leaves the list, and its preview, as they are.
         Click("SongItem_0/Listen");
@@ -63,6 +54,16 @@ public class SongListTests : GameTest
         Click("Tab2");
         Assert.False(AutoPlaySongControl.isPlaying(2, 27));
         Assert.Equal(new[] { "Morning Lantern", "Paper Boats", "Copper Kettle Waltz" }, Rows());
+
+        // A drag up scrolls the list to its end: the rows that left the top show the last songs, and
+        // a reused row plays the song it shows.
+        Click("Tab1");
+        Assert.True(StandIn.Drag("SongItem_3", 0, 1000));
+        Assert.Equal("Quiet Orchard", TextAt("SongItem_0/Name"));
+        Assert.Equal("Tin Soldier March", TextAt("SongItem_1/Name"));
+        Click("SongItem_1/Lock/Ad");
+        Wait(0.5f);
+        Assert.Equal("Tin Soldier March", TextAt("SongManagerView/PlayBar/Normal/Name"));
     }
 
     [Fact]
@@ -192,9 +193,9 @@ public class SongListTests : GameTest
     {
         Start();
         Assert.Equal(new List<int> { 1000, 1, 2, 100 }, SimpleSingleton<SongListManager>.Instance.GetKeyArr(4));
-        Assert.Equal(new List<int> { 21, 22, 27, 23, 24, 25, 28 }, Ids(1000));
+        Assert.Equal(new List<int> { 21, 22, 27, 23, 24, 25, 28, 29, 30, 31, 32 }, Ids(1000));
         Assert.Equal(new List<int> { 21, 22, 23 }, Ids(1));
-        Assert.Equal(new List<int> { 27, 24, 25, 28 }, Ids(2));
+        Assert.Equal(new List<int> { 27, 24, 25, 28, 29, 30, 31, 32 }, Ids(2));
         Assert.Empty(Ids(100));
         // Free and 0-priced songs are owned, without the new mark; the audio-synced song is left out.
         Assert.True(Data.isSongHaved(21) && Data.isSongHaved(22) && Data.isSongHaved(27));
@@ -205,8 +206,8 @@ public class SongListTests : GameTest
         Data.SyncCollect(Song(27));
         NewRun();
         Start();
-        Assert.Equal(new List<int> { 21, 22, 24, 27, 23, 25, 28 }, Ids(1000));
-        Assert.Equal(new List<int> { 24, 27, 25, 28 }, Ids(2));
+        Assert.Equal(new List<int> { 21, 22, 24, 27, 23, 25, 28, 29, 30, 31, 32 }, Ids(1000));
+        Assert.Equal(new List<int> { 24, 27, 25, 28, 29, 30, 31, 32 }, Ids(2));
         Assert.Equal(new List<int> { 27 }, Ids(100));
         Assert.Equal(new List<int> { 24 }, SimpleSingleton<SongListManager>.Instance.customDic[2].newIDs);
         Assert.Equal(new List<int> { 24 }, SimpleSingleton<SongListManager>.Instance.customDic[1000].newIDs);

@@ -44,7 +44,7 @@ public class StartRuleTests : GameTest
         Start();
         CsvConfigTables t = SimpleSingleton<CsvConfigTables>.Instance;
         Assert.Equal("Morning Lantern", t.SongCsvDic[21].name);
-        Assert.Equal(8, t.SongCsvDic.Count);
+        Assert.Equal(12, t.SongCsvDic.Count);
         Assert.Equal("EN", t.LanguageCsvDic[12].Short);
         Assert.Contains(100, t.SongCatalogCsvDic.Keys);
         Assert.Contains(101, t.SongCatalogCsvDic.Keys);
