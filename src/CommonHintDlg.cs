@@ -26,7 +26,7 @@ public class CommonHintDlg : UICommonBase
     }
 
     public Text tex;
-    public float stayTime = 1.0f;
+    float stayTime = 1.0f;
 
     Sequence seq;
 

@@ -1,9 +1,7 @@
 /*
- * The languages of the language table.
+ * The language a save and the language manager start with.
  */
 public enum CustomLanguage
 {
     English = 0,
-    ChineseSimplified = 1,
-    Spanish = 2,
 }

@@ -19,7 +19,7 @@ public class LineSongControl : MonoBehaviour
     public int column = 1;
     public Vector2 cellSize = new Vector2(1000, 160);
     public float titleHeight = 120f;
-    public bool open = true;
+    bool open = true;
 
     List<UIChildBase> rows = new List<UIChildBase>();
     int rowCnt;

@@ -22,7 +22,7 @@ public class SingleGuideControl : MonoBehaviour
         }
     }
 
-    public float dur = 0.4f;
+    float dur = 0.4f;
 
     List<GameObject> freeFingers = new List<GameObject>();
 

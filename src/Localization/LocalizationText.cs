@@ -32,7 +32,7 @@ namespace Localization
                 Refresh();
         }
 
-        public void Refresh()
+        void Refresh()
         {
             shownKey = keyString;
             text = SimpleSingleton<LanguageManager>.Instance.FindValue(keyString, isSongName);

@@ -12,7 +12,7 @@ namespace UnityEngine
 {
     internal static class AssetLoader
     {
-        static readonly string[] kinds = { ".prefab", ".asset", ".wav", ".txt", ".csv", ".bytes", ".json", ".spriteatlas" };
+        static readonly string[] kinds = { ".prefab", ".asset", ".wav", ".txt", ".csv", ".spriteatlas" };
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
         static Dictionary<string, Vector2> spriteSizes;
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
@@ -210,11 +210,9 @@ namespace UnityEngine
                 if (r != null) { rt.anchoredPosition = new Vector2(r[0], r[1]); rt.sizeDelta = new Vector2(r[2], r[3]); }
                 if (F("pivot") is float[] pv) rt.pivot = new Vector2(pv[0], pv[1]);
             }
-            else if (F("pos") is float[] p) t.localPosition = new Vector3(p[0], p[1], p[2]);
-            if (F("scale") is float[] s) t.localScale = new Vector3(s[0], s[1], s[2]);
             if (F("rot") is float[] rot) t.localEulerAngles = new Vector3(rot[0], rot[1], rot[2]);
             foreach (var p in n.EnumerateObject())
-                if (Array.IndexOf(new[] { "name", "active", "ui", "rect", "anchors", "pivot", "scale", "rot", "pos", "comps", "children" }, p.Name) < 0)
+                if (Array.IndexOf(new[] { "name", "active", "ui", "rect", "anchors", "pivot", "rot", "comps", "children" }, p.Name) < 0)
                     Debug.LogError(file + ": unknown key '" + p.Name + "' on " + g.name);
             if (n.TryGetProperty("comps", out var cs))
                 foreach (var c in cs.EnumerateArray())

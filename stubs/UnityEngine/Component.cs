@@ -13,7 +13,6 @@ namespace UnityEngine
         internal override string GetName() => go.name;
         internal override void SetName(string value) => go.name = value;
 
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T GetComponent<T>() => go.GetComponent<T>();
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
     }
@@ -65,8 +64,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) => Coroutine.Stop(c => ReferenceEquals(c.owner, this) && c.method == methodName);
-        public void StopCoroutine(IEnumerator routine) => Coroutine.Stop(c => ReferenceEquals(c.owner, this) && c.routine == routine);
-        public void StopCoroutine(Coroutine routine) => Coroutine.Stop(c => ReferenceEquals(c, routine));
         public void StopAllCoroutines() => Coroutine.Stop(c => ReferenceEquals(c.owner, this));
     }
 }

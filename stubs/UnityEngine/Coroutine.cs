@@ -16,18 +16,13 @@ namespace UnityEngine
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     // Every operation here completes at once.
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone => true;
-        public float progress => 1;
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {
         static readonly List<Coroutine> running = new List<Coroutine>();
         internal MonoBehaviour owner;
         internal string method;
-        internal IEnumerator routine;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         bool endOfFrame;
@@ -43,7 +38,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, method = method, routine = routine };
+            var c = new Coroutine { owner = owner, method = method };
             c.stack.Push(routine);
             running.Add(c);
             c.Step();

@@ -38,7 +38,6 @@ namespace UnityEngine.EventSystems
     {
         public GameObject gameObject { get; set; }
         public Vector3 worldPosition;
-        public Vector2 screenPosition;
     }
 
     // The editor's entries of an EventTrigger are the prefab's "listeners" (PersistentCall).

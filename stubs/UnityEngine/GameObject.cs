@@ -10,7 +10,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool inScene; // false for prefab assets, which are only cloned
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true, false) { }
         public GameObject(string name, params Type[] components) : this(name)
         {

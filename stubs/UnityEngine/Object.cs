@@ -29,12 +29,9 @@ namespace UnityEngine
         }
 
         public static Object Instantiate(Object original) => Engine.Clone(original, null);
-        public static Object Instantiate(Object original, Transform parent) => Engine.Clone(original, parent);
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent);
 
         public static Object FindObjectOfType(Type type) => Engine.FindObjectOfType(type);
-        public static T FindObjectOfType<T>() where T : Object => (T)Engine.FindObjectOfType(typeof(T));
 
         // There is one scene and it is never unloaded.
         public static void DontDestroyOnLoad(Object target) { }

@@ -18,7 +18,8 @@ namespace UnityEngine
         static GameObject pressClick;       // the click handler under it when it went down
 
         // One command a line: wait <s>, click <path> [x y], down <path> [x y], up <path>,
-        // drag <path> <dx> <dy>, key <KeyCode>, show, quit. Stops at quit, at Application.Quit or at the end of input.
+        // drag <path> <dx> <dy>, key <KeyCode>, show, quit. Stops at quit, at Application.Quit or at
+        // the end of input.
         public static void Run(TextReader input, TextWriter output)
         {
             Frame();
@@ -132,7 +133,7 @@ namespace UnityEngine
         // The pointer goes down at the point on g, the raycast target hit there.
         static void Press(GameObject g, Vector2 at)
         {
-            var hit = new RaycastResult { gameObject = g, worldPosition = at, screenPosition = at };
+            var hit = new RaycastResult { gameObject = g, worldPosition = at };
             press = new PointerEventData { position = at, pointerEnter = g, pointerPressRaycast = hit, pointerCurrentRaycast = hit };
             pressClick = Handler(g, "PointerClick");
             press.pointerPress = Execute(Handler(g, "PointerDown"), "PointerDown", press) ?? pressClick;
@@ -147,7 +148,7 @@ namespace UnityEngine
                 var at = over.transform.position;
                 data.position = at;
                 data.pointerEnter = over;
-                data.pointerCurrentRaycast = new RaycastResult { gameObject = over, worldPosition = at, screenPosition = at };
+                data.pointerCurrentRaycast = new RaycastResult { gameObject = over, worldPosition = at };
             }
             Execute(data.pointerPress, "PointerUp", data);
             var click = over == null ? null : Handler(over, "PointerClick");
@@ -207,78 +208,65 @@ namespace UnityEngine
 
         // ---- finding and showing ----
         // The first active object, in tree order, whose path from the scene root ends with path at a '/'.
-        public static GameObject Find(string path)
+        public static GameObject Find(string path) => First(path, g => true);
+
+        // The same, among the objects that pass test.
+        static GameObject First(string path, Func<GameObject, bool> test)
         {
             if (string.IsNullOrEmpty(path)) return null;
-            GameObject Walk(Transform t)
+            GameObject Walk(Transform t, string full)
             {
                 if (!t.gameObject.activeSelf) return null;
-                if (Matches(t, path)) return t.gameObject;
+                if ((full == path || full.EndsWith("/" + path, StringComparison.Ordinal)) && test(t.gameObject)) return t.gameObject;
                 foreach (var c in t.children.ToArray())
                 {
-                    var g = Walk(c);
+                    var g = Walk(c, full + "/" + c.name);
                     if (g != null) return g;
                 }
                 return null;
             }
             foreach (var r in Engine.Roots())
             {
-                var g = Walk(r.transform);
+                var g = Walk(r.transform, r.name);
                 if (g != null) return g;
             }
             return null;
         }
 
-        static bool Matches(Transform t, string path)
-        {
-            var full = t.name;
-            for (var p = t.parent; p != null; p = p.parent) full = p.name + "/" + full;
-            return full == path || full.EndsWith("/" + path, StringComparison.Ordinal);
-        }
-
         // Where a tap on path lands, as Unity's event system finds it: the topmost raycast target
-        // under the finger, which must be an object matching path or lie under one. With a point,
-        // the target at that point (none off the screen); without, the first match in tree order
-        // whose rect's centre has such a target. Null when the tap reaches no match.
+        // under the finger, at (x, y) or else at the centre of the match tried, which must be the
+        // match or lie under it. The first match in tree order that such a tap reaches; null when
+        // none does.
         static GameObject Tap(string path, float? x, float? y, out Vector2 at)
         {
-            at = default;
-            if (string.IsNullOrEmpty(path)) return null;
-            if (x.HasValue && y.HasValue)
+            GameObject hit = null;
+            var p = x.HasValue && y.HasValue ? new Vector2(x.Value, y.Value) : default;
+            bool Reaches(GameObject g)
             {
-                at = new Vector2(x.Value, y.Value);
-                var hit = OnScreen(at) ? TopAt(at) : null;
-                for (var t = hit?.transform; t != null; t = t.parent)
-                    if (Matches(t, path)) return hit;
-                return null;
-            }
-            GameObject found = null;
-            Vector2 point = default;
-            void Walk(Transform t)
-            {
-                if (found != null || !t.gameObject.activeSelf) return;
-                if (t is RectTransform rt && Matches(t, path))
+                if (!x.HasValue || !y.HasValue)
                 {
-                    var c = rt.WorldRect().center;
-                    var hit = OnScreen(c) ? TopAt(c) : null;
-                    for (var h = hit?.transform; h != null; h = h.parent)
-                        if (h == t) { found = hit; point = c; return; }
+                    if (!(g.transform is RectTransform rt)) return false;
+                    p = rt.WorldRect().center;
                 }
-                foreach (var c in t.children.ToArray()) Walk(c);
+                hit = TopAt(p);
+                for (var t = hit?.transform; t != null; t = t.parent)
+                    if (t == g.transform) return true;
+                return false;
             }
-            foreach (var r in Engine.Roots()) Walk(r.transform);
-            at = point;
-            return found;
+            var found = First(path, Reaches);
+            at = p;
+            return found == null ? null : hit;
         }
 
         static bool OnScreen(Vector2 p) => p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
 
         // The topmost raycast target at the point: the last object drawn (in tree order) with an
         // enabled graphic that takes raycasts and holds the point, under no CanvasGroup that blocks
-        // raycasts and inside every RectMask2D above it.
+        // raycasts and inside every RectMask2D above it. None off the screen.
         static GameObject TopAt(Vector2 at)
         {
             GameObject top = null;
+            if (!OnScreen(at)) return null;
             void Walk(Transform t)
             {
                 var g = t.gameObject;
@@ -298,7 +286,8 @@ namespace UnityEngine
 
         // One line per active object showing something: name (with the names of the unshown objects
         // above it up to the nearest shown one), "text", [sprite], fill, on/off of a toggle, alpha when
-        // below 1, (x,y) on screen, and * when it takes taps; indented under the nearest shown object.
+        // below 1, its centre (x,y) on screen, and * when it takes taps; indented under the nearest
+        // shown object.
         // Objects under a CanvasGroup at alpha 0 are left out. Then one line per playing sound.
         public static string Show()
         {
@@ -353,7 +342,7 @@ namespace UnityEngine
             }
             if (!shown && !taps) return null;
             if (a < 0.995f) sb.Append(" a=").Append(a.ToString("0.##", CultureInfo.InvariantCulture));
-            var p = g.transform.position;
+            Vector2 p = g.transform is RectTransform rt ? rt.WorldRect().center : (Vector2)g.transform.position;
             sb.Append(" (").Append((int)Math.Round(p.x)).Append(',').Append((int)Math.Round(p.y)).Append(')');
             if (taps) sb.Append(" *");
             return sb.ToString();

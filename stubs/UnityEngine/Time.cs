@@ -7,7 +7,6 @@ namespace UnityEngine
         internal static int frames;
         public static float time => (float)((double)frames / FramesPerSecond);
         public static float deltaTime => 1f / FramesPerSecond;
-        public static float unscaledDeltaTime => 1f / FramesPerSecond;
         public static int frameCount => frames;
         public static float realtimeSinceStartup => time;
     }

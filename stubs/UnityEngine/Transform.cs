@@ -29,7 +29,6 @@ namespace UnityEngine
             get => m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation;
             set => m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
         public Vector3 up => rotation * Vector3.up;
 
@@ -84,8 +83,6 @@ namespace UnityEngine
             return t;
         }
 
-        List<Transform> Siblings => m_Parent?.children;
-        public int GetSiblingIndex() => Siblings?.IndexOf(this) ?? 0;
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null) return;

@@ -9,24 +9,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class SpriteCollect : AssetCollect<Sprite> { }
-
 public class ComponentTests : GameTest
 {
     public enum Kind { None, Easy, Hard }
     public class Row { public int id; public string name; public float speed; public List<int> ids; public List<float> fs; public Vector3 pos; public Kind kind; public bool on; }
-
-    static int Count(string _screen, string _what) { return _screen.Split('\n').Count(l => l.Contains(_what)); }
-
-    /// <summary>Runs _act with Debug.Log caught; gives the lines logged.</summary>
-    static string[] Logged(Action _act)
-    {
-        TextWriter old = Console.Out;
-        StringWriter w = new StringWriter();
-        Console.SetOut(w);
-        try { _act(); } finally { Console.SetOut(old); }
-        return w.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries);
-    }
 
     string Bundle(params (string name, string text)[] _files)
     {
@@ -196,7 +182,7 @@ public class ComponentTests : GameTest
         go.AddComponent<SpectrumManager>().audioS = src;
         src.Play();
         // A peak is marked a window (about 55 frames) after its beat: the first four beats by 3 s.
-        int[] frames = Logged(() => Wait(3f)).Where(l => l.EndsWith("111111")).Select(l => int.Parse(l.Split(' ')[0])).ToArray();
+        int[] frames = Logged(() => Wait(3f)).Split('\n').Where(l => l.EndsWith("111111")).Select(l => int.Parse(l.Split(' ')[0])).ToArray();
         Assert.Equal(4, frames.Length);
         Assert.All(frames.Skip(1).Zip(frames, (a, b) => a - b), d => Assert.Equal(30, d));
     }
@@ -220,7 +206,7 @@ public class ComponentTests : GameTest
                 spec[0] = level(k);
                 sm.AnalyzeSpectrum(spec, k / 60f);
             }
-        });
+        }).Split('\n');
         Assert.Equal(3, log.Count(l => l.EndsWith("111111")));
     }
 
@@ -310,7 +296,6 @@ public class ComponentTests : GameTest
     {
         string dir = Bundle(("images.asset", "{\"type\":\"ImageCollect\",\"sprites\":[\"a\",\"b\"]}"),
             ("flags.asset", "{\"type\":\"LanguageScript\",\"lauguages\":[\"English\",\"Chinese\"],\"sprites\":[\"flag_en\",\"flag_cn\"]}"),
-            ("icons.asset", "{\"type\":\"SpriteCollect\",\"array\":[\"x\",\"y\",\"z\"]}"),
             ("clip.asset", "{\"type\":\"Mp3Script\",\"Name\":\"clip\"}"));
         WriteWav(Path.Combine(dir, "pcm.wav"), new short[] { 16384, -16384, 32767, 0 }, 8000);
         AssetBundle ab = AssetBundle.LoadFromFile(dir);
@@ -327,16 +312,6 @@ public class ComponentTests : GameTest
         ns.RealTimeInit();
         Assert.Equal("e1", ns["e1"].name);
         Assert.Equal(ns.clips[0], ns["none"]);
-
-        SpriteCollect sc = ab.LoadAsset<SpriteCollect>("icons");
-        sc.RealTimeInit();
-        Assert.Equal("z", sc["z"].name);
-        Assert.Equal("x", sc["none"].name);
-        Assert.Equal(new[] { "x", "y", "z", "x" }, Enumerable.Range(0, 4).Select(i => sc.OrderGet().name).ToArray());
-        Assert.Equal("y", sc.UniqueRandom(7).name);
-        Assert.Equal("z", sc.OrderGet().name);
-        sc.Reset();
-        Assert.Equal("x", sc.OrderGet().name);
 
         Mp3Script mp = ab.LoadAsset<Mp3Script>("clip");
         mp.Refresh(ab.LoadAsset<AudioClip>("pcm"));

@@ -2,6 +2,7 @@
 // folder, and builds the scene through the example's code, as `dotnet run --project example` does.
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,6 +17,7 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         Environment.SetEnvironmentVariable("TGSDK_NO_ADS", null);
+        Environment.SetEnvironmentVariable("GAME_LANGUAGE", null);
         NewRun();
     }
 
@@ -50,6 +52,22 @@ public abstract class GameTest : IDisposable
         Assert.True(StandIn.Click(_path, _x, _y), "nothing to click at " + _path);
     }
 
+    /// <summary>Runs _act with the console caught; gives what it printed (Debug.Log and the device's calls).</summary>
+    protected static string Logged(Action _act)
+    {
+        TextWriter stdout = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try { _act(); } finally { Console.SetOut(stdout); }
+        return log.ToString();
+    }
+
+    /// <summary>How many lines of a screen (StandIn.Show) contain _what.</summary>
+    protected static int Count(string _screen, string _what)
+    {
+        return _screen.Split('\n').Count(l => l.Contains(_what));
+    }
+
     protected static GameObject Find(string _path) { return StandIn.Find(_path); }
 
     protected static string TextAt(string _path)
@@ -67,7 +85,7 @@ public abstract class GameTest : IDisposable
         try { Directory.Delete(SaveDir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
     }
 
-    static readonly Type[] Singletons = { typeof(SimpleSingleton<>), typeof(MonoSingleton<>), typeof(SingleTPool<>) };
+    static readonly Type[] Singletons = { typeof(SimpleSingleton<>), typeof(MonoSingleton<>) };
 
     /// <summary>Clears every static of the game's classes and of its singletons, then re-runs their initializers.</summary>
     static void ResetStatics(Assembly _game)

@@ -66,11 +66,6 @@ public abstract class PlayTest : GameTest
         Click("SongItem_" + _row + "/UnLock/Play");
         Wait(0.5f);
     }
-
-    protected static int Count(string _screen, string _what)
-    {
-        return _screen.Split('\n').Count(l => l.Contains(_what));
-    }
 }
 
 public class PlayTests : PlayTest

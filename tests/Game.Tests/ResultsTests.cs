@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -61,12 +60,9 @@ public class ResultsTests : PlayTest
 
     static string Log(Action _act)
     {
-        TextWriter stdout = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try { _act(); } finally { Console.SetOut(stdout); }
-        Assert.DoesNotContain("[Error]", log.ToString());
-        return log.ToString();
+        string log = Logged(_act);
+        Assert.DoesNotContain("[Error]", log);
+        return log;
     }
 
     [Fact]
@@ -251,6 +247,7 @@ public class ResultsTests : PlayTest
             Assert.True(Shown("GradeView/Panel/Five"));
             Click("GradeView/Panel/Five");
         });
+        Assert.Contains("setAction(\"android.intent.action.VIEW\")", log);
         Assert.Contains("market://details?id=", log);
         Assert.Contains("startActivity", log);
         Assert.False(Shown("GradeView"));

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -40,11 +39,7 @@ public class SettingsTests : GameTest
         Assert.True(Shown("SongCardListView"));
         Assert.False(Shown("MainSettingView"));
 
-        TextWriter stdout = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try { StandIn.Key(KeyCode.Escape); } finally { Console.SetOut(stdout); }
-        Assert.Contains("Application.Quit", log.ToString());
+        Assert.Contains("Application.Quit", Logged(() => StandIn.Key(KeyCode.Escape)));
     }
 
     [Fact]

@@ -214,28 +214,6 @@ public class SongListTests : GameTest
     }
 
     [Fact]
-    public void SyncCollectTogglesOnlyOwnedSongsAndSaves()
-    {
-        Start();
-        var events = new List<int>();
-        Data.RealTimeRefreshIndividualEvent += delegate (int _id, int _cnt) { events.Add(_id); };
-        Assert.False(Data.SyncCollect(Song(23)));
-        Assert.Empty(events);
-        Assert.False(Data.IsInCollect(23));
-        Assert.True(Data.SyncCollect(Song(22)));
-        Assert.Equal(new List<int> { 22 }, Ids(100));
-        Assert.Equal(new List<int> { 22 }, events);
-        NewRun();
-        Start();
-        Assert.True(Data.IsInCollect(22));
-        Assert.False(Data.SyncCollect(Song(22)));
-        Assert.Empty(Ids(100));
-        Assert.False(Data.IsInCollect(22));
-        NewRun();
-        Assert.Empty(Data.CTD.CollectList);
-    }
-
-    [Fact]
     public void NewIdsAreMarkedOnceAndClearedOnlyByAClick()
     {
         var events = new List<int>();

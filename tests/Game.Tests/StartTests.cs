@@ -58,14 +58,21 @@ public class StartRuleTests : GameTest
     [Fact]
     public void LanguageFollowsTheSaveElseTheSystemAndFindValueFallsBackToTheKey()
     {
+        // No saved choice: a phone language the table lacks gets English, unsaved; one it has is
+        // matched and saved.
+        System.Environment.SetEnvironmentVariable("GAME_LANGUAGE", "French");
+        Start();
+        Assert.Equal(12, SimpleSingleton<LanguageManager>.Instance.languageid);
+        Assert.Equal(-1, Data.STD.languageid);
+        System.Environment.SetEnvironmentVariable("GAME_LANGUAGE", "Spanish");
+        NewRun();
         Start();
         LanguageManager lm = SimpleSingleton<LanguageManager>.Instance;
-        // No saved choice: the system language (English) is matched and saved.
-        Assert.Equal(12, lm.languageid);
-        Assert.Equal(12, Data.STD.languageid);
-        Assert.Equal("Menu", lm.FindValue("Menu", false));
+        Assert.Equal(10, lm.languageid);
+        Assert.Equal(10, Data.STD.languageid);
+        Assert.Equal("Menú", lm.FindValue("Menu", false));
         Assert.Equal("no such key", lm.FindValue("no such key", false));
-        Assert.Equal("Short tiles", lm.FindValue("Short", true));
+        Assert.Equal("Fichas cortas", lm.FindValue("Short", true));
         // The song-name table is not searched for a normal key.
         Assert.Equal("Short", lm.FindValue("Short", false));
 
