@@ -288,18 +288,26 @@ namespace UnityEngine
         // above it up to the nearest shown one), "text", [sprite], fill, on/off of a toggle, alpha when
         // below 1, its centre (x,y) on screen, and * when it takes taps; indented under the nearest
         // shown object.
-        // Objects under a CanvasGroup at alpha 0 are left out. Then one line per playing sound.
+        // Objects under a CanvasGroup at alpha 0, or wholly outside a RectMask2D above them, are left
+        // out. Then one line per playing sound.
         public static string Show()
         {
             var sb = new StringBuilder();
             sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "-- screen at {0:0.00}s --", Time.time));
-            void Walk(Transform t, int depth, string prefix, float alpha)
+            void Walk(Transform t, int depth, string prefix, float alpha, Rect? clip)
             {
                 var g = t.gameObject;
                 if (!g.activeSelf) return;
                 foreach (var c in g.components)
                     if (c is CanvasGroup cg && cg.enabled) alpha *= cg.alpha;
                 if (alpha <= 0.001f) return;
+                if (t is RectTransform rt)
+                {
+                    var r = rt.WorldRect();
+                    if (clip is Rect k && (r.xMax <= k.xMin || r.xMin >= k.xMax || r.yMax <= k.yMin || r.yMin >= k.yMax)) return;
+                    var mask = g.GetComponent<UI.RectMask2D>();
+                    if (mask != null && mask.enabled) clip = r;
+                }
                 var what = Describe(g, alpha);
                 if (what != null)
                 {
@@ -308,10 +316,10 @@ namespace UnityEngine
                     prefix = "";
                 }
                 else prefix += g.name + "/";
-                foreach (var c in t.children.ToArray()) Walk(c, depth, prefix, alpha);
+                foreach (var c in t.children.ToArray()) Walk(c, depth, prefix, alpha, clip);
             }
             foreach (var r in Engine.Roots())
-                if (r.activeInHierarchy) Walk(r.transform, 0, "", 1);
+                if (r.activeInHierarchy) Walk(r.transform, 0, "", 1, null);
             foreach (var s in AudioSource.playing)
                 sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "sound {0} {1:0.00}s{2}", s.clip.name, s.time, s.pitch != 1 ? " pitch " + s.pitch.ToString("0.##", CultureInfo.InvariantCulture) : ""));
             return sb.ToString();
