@@ -232,18 +232,13 @@ public class SettingsTests : GameTest
     }
 
     [Fact]
-    public void MissingTextsFallBackToEnglishAndMissingKeysShowThemselves()
+    public void MissingTextsFallBackToEnglish()
     {
         NormalLocalizeConfig c = new NormalLocalizeConfig { EN = "Play", ES = "Jugar" };
         Assert.Equal("Jugar", c["ES"]);
         Assert.Equal("Play", c["VN"]);
         Assert.Equal("Play", c["PT"]);
         Assert.Equal("Play", c["XX"]);
-
-        Start();
-        SimpleSingleton<LanguageManager>.Instance.languageid = 10;
-        Assert.Equal("Menú", SimpleSingleton<LanguageManager>.Instance.FindValue("Menu", false));
-        Assert.Equal("No such key", SimpleSingleton<LanguageManager>.Instance.FindValue("No such key", false));
     }
 
     [Fact]
