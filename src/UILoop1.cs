@@ -1,10 +1,10 @@
 /*
  * Vertical recycled list of a ScrollRect. The content is anchored at the view's top with its pivot
  * there, and its anchoredPosition.y is how far the list has scrolled from the top; rows are anchored
- * at the content's top, itemHeight apart, so row idx sits at y = -(idx + 0.5) * itemHeight. Only the rows that fit
- * in the view plus one are made, from the item prefab at itemPath under the content; as the content
- * moves each row takes the data index that now falls on it, and a row that leaves gets
- * ExteralDestory.
+ * at the content's top, itemHeight apart, so row idx sits at y = -(idx + 0.5) * itemHeight. Only the
+ * rows that fit in the view plus one are made, from the item prefab at itemPath under the content;
+ * as the content moves each row takes the data index that now falls on it, and a row that leaves
+ * gets ExteralDestory.
  */
 using System.Collections;
 using System.Collections.Generic;

@@ -29,7 +29,6 @@ namespace UnityEngine.EventSystems
         public Vector2 delta { get; set; }
         public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
         public RaycastResult pointerPressRaycast { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
     }

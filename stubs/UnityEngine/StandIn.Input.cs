@@ -101,12 +101,12 @@ namespace UnityEngine
             Press(hit, at);
             var data = press;
             press = null;
-            data.pointerDrag = Execute(Handler(hit, "BeginDrag"), "BeginDrag", data);
+            var drag = Execute(Handler(hit, "BeginDrag"), "BeginDrag", data);
             data.delta = new Vector2(dx, dy);
             data.position = at + data.delta;
-            Execute(data.pointerDrag, "Drag", data);
+            Execute(drag, "Drag", data);
             Execute(data.pointerPress, "PointerUp", data);
-            Execute(data.pointerDrag, "EndDrag", data);
+            Execute(drag, "EndDrag", data);
             pressClick = null;
             Frame();
             return true;
