@@ -100,14 +100,12 @@ namespace UnityEngine
             if (hit == null) return false;
             Press(hit, at);
             var data = press;
-            press = null;
             var drag = Execute(Handler(hit, "BeginDrag"), "BeginDrag", data);
             data.delta = new Vector2(dx, dy);
             data.position = at + data.delta;
             Execute(drag, "Drag", data);
-            Execute(data.pointerPress, "PointerUp", data);
+            Release(null);
             Execute(drag, "EndDrag", data);
-            pressClick = null;
             Frame();
             return true;
         }
@@ -273,11 +271,14 @@ namespace UnityEngine
                 if (!g.activeSelf) return;
                 var cg = g.GetComponent<CanvasGroup>();
                 if (cg != null && cg.enabled && !cg.blocksRaycasts) return;
-                var rt = t as RectTransform;
-                var mask = g.GetComponent<UI.RectMask2D>();
-                if (rt != null && mask != null && mask.enabled && !rt.WorldRect().Contains(at)) return;
-                var gr = g.GetComponent<Graphic>();
-                if (rt != null && gr != null && gr.enabled && gr.raycastTarget && rt.WorldRect().Contains(at)) top = g;
+                if (t is RectTransform rt)
+                {
+                    bool inside = rt.WorldRect().Contains(at);
+                    var mask = g.GetComponent<UI.RectMask2D>();
+                    if (!inside && mask != null && mask.enabled) return;
+                    var gr = g.GetComponent<Graphic>();
+                    if (inside && gr != null && gr.enabled && gr.raycastTarget) top = g;
+                }
                 foreach (var c in t.children.ToArray()) Walk(c);
             }
             foreach (var r in Engine.Roots()) Walk(r.transform);
