@@ -39,6 +39,12 @@ public class CustomSpriteAtlasManager : MonoSingleton<CustomSpriteAtlasManager>
         action(mSpriteAtlas);
     }
 
+    protected override void OnDestroy()
+    {
+        SpriteAtlasManager.atlasRequested -= AtlasRequested;
+        base.OnDestroy();
+    }
+
     /// <summary>
     /// Uses the indexer, so a tag that was never loaded throws KeyNotFoundException instead of
     /// returning null.

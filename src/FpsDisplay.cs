@@ -33,6 +33,7 @@ public class FpsDisplay  {
     }
     public void StartSample(float _interval)
     {
+        _SampleInterval = _interval;
         _LastSample = Time.realtimeSinceStartup ;
     }
     public bool isSampleFps {

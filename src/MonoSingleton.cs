@@ -1,8 +1,8 @@
 /*
  * Gives each component type T one shared instance. The first read of Instance finds an existing T
  * in the scene or creates a GameObject named after the type to hold one. Awake overwrites the
- * stored instance with the object that woke. OnDestroy clears the stored instance, so the next
- * read searches or creates again.
+ * stored instance with the object that woke. OnDestroy of the stored instance clears it, so the
+ * next read searches or creates again.
  */
 using System;
 using UnityEngine;
@@ -47,8 +47,9 @@ public class MonoSingleton<T> : MonoBehaviour where T:MonoBehaviour
     /// </summary>
     protected virtual void OnDestroy() 
     {
-        // Destroys the component held in s_Instance, which can be an object other than the one
-        // being destroyed.
+        // Only the stored instance clears it; an older copy going away leaves the newer one.
+        if (s_Instance != this as T)
+            return;
         if (s_Instance)
             UnityEngine.Object.Destroy(s_Instance);
 

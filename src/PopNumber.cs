@@ -87,14 +87,14 @@ public class PopNumber : UnityEngine.MonoBehaviour
 			if (i < cnt)
 			{
 				ch = val[i].ToString();
-				// The sprite and position are only touched when the character in that slot
-				// changes.
+				// The sprite is only touched when the character in that slot changes; the position
+				// follows the digit count each time.
 				if (!numArray[i].Equals(ch))
 				{
 					numArray[i] = ch;
 					numImageList[i].sprite = spa.GetSprite(valDic[ch]);
-					numImageList[i].transform.localPosition = UnityEngine.Vector3.right * (i - mid) * (float)dis;
 				}
+				numImageList[i].transform.localPosition = UnityEngine.Vector3.right * (i - mid) * (float)dis;
 			}
 		}
 	}
@@ -148,8 +148,8 @@ public class PopNumber : UnityEngine.MonoBehaviour
 					numArray[i] = ch;
 					numImageCgList[i].alpha = 1f;
 					numImageList[i].sprite = spa.GetSprite(valDic[ch]);
-					numImageList[i].transform.localPosition = UnityEngine.Vector3.right * (i - mid) * (float)dis;
 				}
+				numImageList[i].transform.localPosition = UnityEngine.Vector3.right * (i - mid) * (float)dis;
 			}
 			else
 			{

@@ -112,6 +112,8 @@ public class RewardCardInfo : MonoBehaviour
         tc2 = CustomSpriteAtlasManager.Instance.FindAtlas("CardIcon");
 
         isClick = false;
+        _Display = false;
+        randomspList.Clear();
         reward_idx = _idx;
         cardType = _ctype;
         reward_val = _rval;
@@ -331,8 +333,8 @@ public class RewardCardInfo : MonoBehaviour
             end = oriention < 0 ? 5 : 1;
         }
 
-        // Spins until an unused value comes up; randomspList is never cleared, so each range
-        // offers only 6 distinct values across all calls.
+        // Spins until an unused value comes up; FirstDisplay clears randomspList, so each range
+        // offers its 6 distinct values to the card's 5 coins of a round.
         do
         {
             axis = UnityEngine.Random.Range(start, end);

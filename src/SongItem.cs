@@ -183,6 +183,7 @@ public class SongItem : UIChildBase
         else if (AutoPlaySongControl.isPlaying(dataKey, last_id))
         {
             ListenningView.instance.OnlySetCG(Listerning, 0);
+            ListenImg.gameObject.SetActive(true);
         }
 
         last_id = sc.id;
@@ -406,6 +407,7 @@ public class SongItem : UIChildBase
 
     void OnDestroy()
     {
+        OverOutLine(false);
         SimpleSingleton<DataManager>.Instance.UnRegisterIndividualEventCallBack(RealRefresh);
     }
 }

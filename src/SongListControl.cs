@@ -76,7 +76,9 @@ public class SongListControl : UIBase
             lp.updateItemFromExternal();
             LayoutRebuilder.ForceRebuildLayoutImmediate(Content);
         }
-        if (SimpleSingleton<SongListManager>.Instance.lastKey != -1)
+        StopCoroutine("DelayMoveTo");
+        // The last played song is looked for only on the tab it was played from, its list.
+        if (SimpleSingleton<SongListManager>.Instance.lastKey == key_idx)
         {
             StartCoroutine("DelayMoveTo", SimpleSingleton<SongListManager>.Instance.lastKey);
         }
@@ -91,7 +93,7 @@ public class SongListControl : UIBase
 
     /// <summary>
     /// Steps the content 100 units per frame until the row of the last played song has been created
-    /// by the recycled list; if that song is not in the list, this loop never ends.
+    /// by the recycled list; Refresh runs it only on that song's tab and stops it on another.
     /// </summary>
     System.Collections.IEnumerator DelayMoveTo(int _key)
     {

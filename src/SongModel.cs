@@ -37,7 +37,7 @@ public class SongModel
             return;
         }
         refresh = true;
-        int totalFrame = 0;
+        float totalFrame = 0f;
         float realSeed = 0f;
         for (int i = 0; i < chapters.Count; i++)
         {
@@ -48,10 +48,10 @@ public class SongModel
             {
                 for (int k = 0; k < chapters[i].periods[j].NoteModelList.Count; k++)
                 {
-                    // A note's time comes from the total duration of every note before it, across
-                    // all chapters, so the list order here is the play order.
-                    chapters[i].periods[j].NoteModelList[k].time = totalFrame * realSeed * _single_height / (_speed *SimpleSingleton<GlobalManager>.Instance.ConstFrameCnt);
-                    totalFrame += chapters[i].periods[j].NoteModelList[k].VerseDur;
+                    // A note's time comes from the total beats of every note before it, each counted
+                    // by its own chapter's baseBeats, so the list order here is the play order.
+                    chapters[i].periods[j].NoteModelList[k].time = totalFrame * _single_height / (_speed *SimpleSingleton<GlobalManager>.Instance.ConstFrameCnt);
+                    totalFrame += chapters[i].periods[j].NoteModelList[k].VerseDur * realSeed;
                 }
             }
         }

@@ -53,7 +53,7 @@ public class UIManager : SimpleSingleton<UIManager>
         // cb is not called here; the screen comes back directly from the synchronous path
         // overload.
         GameObject UIGo = Open(uiPath, parent, layer);
-        return UIGo.GetComponent<T>();
+        return UIGo == null ? null : UIGo.GetComponent<T>();
     }
     /// <summary>
     /// 打开UI

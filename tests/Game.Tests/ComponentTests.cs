@@ -84,10 +84,19 @@ public class ComponentTests : GameTest
         string screen = StandIn.Show();
         Assert.Equal(5, Count(screen, "CanvasClipBoard/Gold/jingbi_1"));
         Assert.Equal(5, Count(screen, "CanvasClipBoard/Star/star_1"));
+        // Set up again for a later round, a card flips and credits its new reward.
+        cards[0].FirstDisplay(0, types[0], 30, null, null);
+        cards[2].FirstDisplay(2, types[2], 24, null, null);
+        Wait(0.6f);
+        Click("Card0/Card");
+        Click("Card2/Card");
+        Wait(3f);
+        Assert.Equal(130, Data.GoldCnt);
+        Assert.True(Data.isSongHaved(24));
         Wait(10f);
         Assert.Null(Find("CanvasClipBoard/Gold"));
         Assert.Null(Find("CanvasClipBoard/Star"));
-        Assert.Equal(100, Data.GoldCnt);
+        Assert.Equal(130, Data.GoldCnt);
     }
 
     [Fact]
@@ -332,5 +341,13 @@ public class ComponentTests : GameTest
         nav.Reset();
         StandIn.Key(KeyCode.Escape);
         Assert.Equal(1, n);
+
+        // A second manager that wakes takes over; the older one going away leaves it in place.
+        NavigationManager second = new GameObject("Nav2").AddComponent<NavigationManager>();
+        UnityEngine.Object.Destroy(nav.gameObject);
+        StandIn.Frame();
+        StandIn.Frame();
+        Assert.True(second != null);
+        Assert.Same(second, MonoSingleton<NavigationManager>.Instance);
     }
 }

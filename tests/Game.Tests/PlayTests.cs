@@ -198,6 +198,14 @@ public class PlayTests : PlayTest
         OpenRow(1);
         Assert.Equal("Paper Boats", SM.sc.name);
         Assert.Contains("Score/Digit1 [fraction_0] (540,", StandIn.Show());
+        // Points that lengthen the score with its first digit kept, 1 then 11, centre the digits anew,
+        // as does a "+" pop-up reused for a longer value.
+        SM.RealTimeRefreshCore(Vector3.zero, 1, false, true);
+        Wait(1f);
+        SM.RealTimeRefreshCore(Vector3.zero, 10, false, true);
+        Wait(0.1f);
+        Assert.Equal(-21f, Find("Score/Digit1").transform.localPosition.x);
+        Assert.Equal(-34f, Find("PopTexImg/D1").transform.localPosition.x);
         StandIn.Key(KeyCode.Escape);
         Wait(0.1f);
         Assert.DoesNotContain("SongManagerView", StandIn.Show());
@@ -324,7 +332,7 @@ public class PlayRuleTests : PlayTest
         for (int c = 0; c < 2; c++)
         {
             SongModel.SongDetail d = new SongModel.SongDetail();
-            d.baseBeats = 4;
+            d.baseBeats = c == 0 ? 4 : 2;
             SongModel.SongPeriod p = new SongModel.SongPeriod();
             p.main = "c1[N],e1[M],g1[O]";
             p.second = "";
@@ -332,10 +340,11 @@ public class PlayRuleTests : PlayTest
             sm.chapters.Add(d);
         }
         Assert.Equal(6, sm.noteCnt);
-        // Speed 8 per frame at 60 frames and a 480 row: one unit is half a beat, a beat one second.
+        // Speed 8 per frame at 60 frames and a 480 row: a beat is one second; one unit is half a beat
+        // in the first chapter and a whole beat in the second, which goes on from the first's 3.5.
         sm.RefreshNoteTime(8, 480);
         List<float> times = sm.chapters.SelectMany(c => c.periods[0].NoteModelList).Select(n => n.time).ToList();
-        Assert.Equal(new[] { 0f, 1f, 3f, 3.5f, 4.5f, 6.5f }, times);
+        Assert.Equal(new[] { 0f, 1f, 3f, 3.5f, 5.5f, 9.5f }, times);
         sm.RefreshNoteTime(16, 480);
         Assert.Equal(1f, sm.chapters[0].periods[0].NoteModelList[1].time);
     }

@@ -64,6 +64,15 @@ public class SongListTests : GameTest
         Click("SongItem_1/Lock/Ad");
         Wait(0.5f);
         Assert.Equal("Tin Soldier March", TextAt("SongManagerView/PlayBar/Normal/Name"));
+
+        // Back home the list looks for that song on its own tab; a tab tapped at once stops the search.
+        Click("PlayBar/Normal/Back");
+        Click("Tab2");
+        Wait(1f);
+        Assert.Equal(new[] { "Morning Lantern", "Paper Boats", "Copper Kettle Waltz" }, Rows());
+        Click("Tab1");
+        Wait(1f);
+        Assert.Equal("Tin Soldier March", TextAt("SongItem_1/Name"));
     }
 
     [Fact]
