@@ -8,7 +8,7 @@ public class CSVReaderExt : CSVReader
     /// </summary>
     public override CSVData ReadCSVByString(string fullString, ReadType readDir = ReadType.BOTH)
     {
-        string[] splitArray = { "\r" };
+        string[] splitArray = { "\r\n", "\r", "\n" };
         string[] stringArray = fullString.Split(splitArray, System.StringSplitOptions.None);
         string[][] array = new string[stringArray.Length][];
 
@@ -77,7 +77,8 @@ public class CSVReaderExt : CSVReader
                 Dictionary<string, string> cell = new Dictionary<string, string>();
                 for (int j = 1; j < array.Length; j++)
                 {
-                    cell[array[j][_r]] = array[j][i];
+                    if (array[j].Length > _r && array[j].Length > i)
+                        cell[array[j][_r]] = array[j][i];
                 }
                 if(!string.IsNullOrEmpty(array[0][i]))
                 {

@@ -30,6 +30,11 @@ public class CSVObjMapper
 
         Dictionary<string, T> resultDic = new Dictionary<string, T>();
 
+        if (CsvData == null)
+        {
+            return resultDic;
+        }
+
         foreach(KeyValuePair<string, Dictionary<string, string>> kv in CsvData.m_Column)
         {
             T item = System.Activator.CreateInstance<T>();
@@ -61,6 +66,11 @@ public class CSVObjMapper
         CSVData CsvData = m_Reader.ReadCSV(csvpath);
 
         Dictionary<float, T> resultDic = new Dictionary<float, T>();
+
+		if(CsvData == null)
+		{
+			return resultDic;
+		}
 
 		foreach(KeyValuePair<string, Dictionary<string, string>> kv in CsvData.m_Column)
 		{
@@ -365,7 +375,7 @@ public class CSVObjMapper
     /// </summary>
     public void SaveToCSV<T>(Dictionary<int, T> saveList, string savePath)
     {
-        TextWriter w = new StreamWriter(savePath, false);
+        using TextWriter w = new StreamWriter(savePath, false);
         string text = "";
         FieldInfo[] fields = SaveFirstRow<T>(w, saveList, ref text);
         SaveAllItems<T>(w, saveList, fields, ref text);
@@ -398,6 +408,8 @@ public class CSVObjMapper
 
     string GetOneFieldValue(object obj)
     {
+        if (obj == null)
+            return "";
         Type type = obj.GetType();
         if (type == typeof(int))
         {
@@ -467,7 +479,7 @@ public class CSVObjMapper
         if (type == typeof(Vector3))
         {
             Vector3 vector = (Vector3)obj;
-            return "(" + vector.x + "," + vector.y + "," + vector.z + ")";
+            return vector.x + ";" + vector.y + ";" + vector.z;
         }
 
         if (type.IsEnum)
@@ -618,7 +630,7 @@ public class CSVObjMapperExt : CSVObjMapper
             foreach (var cell in info.Value)
             {
                 FieldInfo structField = t.GetType().GetField(cell.Key);
-                dicCell[cell.Key] = ObjToCSVString(structField.GetValue(t));
+                dicCell[cell.Key] = structField == null ? cell.Value : ObjToCSVString(structField.GetValue(t));
             }
             dic.Remove(index);
             col.Add(info.Key, dicCell);
@@ -632,7 +644,7 @@ public class CSVObjMapperExt : CSVObjMapper
             {
                 string tmpName = data.rowName[i];
                 var structField = value.Value.GetType().GetField(tmpName);
-                dicCell[tmpName] = ObjToCSVString(structField.GetValue(value.Value));
+                dicCell[tmpName] = structField == null ? "" : ObjToCSVString(structField.GetValue(value.Value));
             }
             col.Add(value.Key.ToString(), dicCell);
         }

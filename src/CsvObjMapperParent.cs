@@ -29,13 +29,14 @@ public class CSVReader
 	}
 
 	/// <summary>
-	/// Splits lines on "\r" and cells on ','. Quoted commas are not handled.
+	/// Splits lines on "\r", "\n" or "\r\n", skipping blank ones, and cells on ','. Quoted commas are
+	/// not handled.
 	/// </summary>
 	public virtual CSVData ReadCSVByString(string fullString, ReadType readDir = ReadType.BOTH)
 	{
 
-		string[] splitArray = {"\r"};
-		string[] stringArray = fullString.Split(splitArray,System.StringSplitOptions.None);
+		string[] splitArray = {"\r\n", "\r", "\n"};
+		string[] stringArray = fullString.Split(splitArray,System.StringSplitOptions.RemoveEmptyEntries);
 		string[][] array = new string[stringArray.Length][];
 
         for (int i = 0; i < stringArray.Length; i++)
@@ -64,14 +65,15 @@ public class CSVReader
 
 		// Builds a map for each header column, keyed by the first cell of each line. Only ROW and
 		// BOTH run this.
-		if(readDir != ReadType.COLUMN)
+		if(readDir != ReadType.COLUMN && array.Length > 0)
     	{   			
 	        for (int i = 0; i < array[0].Length; i++)
 	        {
 	            Dictionary<string, string> cell = new Dictionary<string, string>();
 	            for (int j = 1; j < array.Length; j++)
 	            {
-	                cell[array[j][0]] = array[j][i];
+	                if (i < array[j].Length)
+	                    cell[array[j][0]] = array[j][i];
 	            }
 	            column[array[0][i]] = cell;
 	        }

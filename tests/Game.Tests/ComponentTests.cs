@@ -237,6 +237,18 @@ public class ComponentTests : GameTest
         Assert.Equal("star", m.GetStrDictFromCSV<RewardConfig>("Csv/reward_unity")["1"].name);
         Assert.Equal(3, m.GetFloatDictFromCSV<RewardConfig>("Csv/reward_unity").Count);
         Assert.Empty(m.GetIntDictFromCSV<RewardConfig>("Csv/none"));
+        Assert.Empty(m.GetStrDictFromCSV<RewardConfig>("Csv/none"));
+        Assert.Empty(m.GetFloatDictFromCSV<RewardConfig>("Csv/none"));
+        // Lines end in "\r", "\n" or "\r\n"; a short line and a closing break read too.
+        Assert.Equal(new[] { "1", "2" }, new CSVReader().ReadCSVByString("id,name\n1,a\r\n2\n").m_Column.Keys.ToArray());
+        Assert.Equal(new[] { "5", "6" }, new CSVReaderExt().ReadCSVByString("note,id,name\nx,5,five\r\ny,6\n").m_Column.Keys.ToArray());
+
+        // A saved record reads back, its null text and lists as empty cells.
+        string path = Path.Combine(Directory.CreateDirectory(SaveDir).FullName, "rows.csv");
+        m.SaveToCSV(new Dictionary<int, Row> { [1] = new Row { id = 1, pos = new Vector3(1, 2, 3), on = true } }, path);
+        Row back = m.GetIntDictFromCSVString<Row>(File.ReadAllText(path))[1];
+        Assert.Equal(new Vector3(1, 2, 3), back.pos);
+        Assert.True(back.on);
 
         // The extended reader keys by the second cell, skips blank lines and non-numeric keys, and
         // leaves "_" rows out of lists.
@@ -244,6 +256,8 @@ public class ComponentTests : GameTest
         string text = "note,id,name\r_t,_int,_string\r\rx,5,five\ry,6,six\rz,six,bad";
         Assert.Equal(new[] { 5, 6 }, ext.GetIntDictFromCSVString<Row>(text).Keys.ToArray());
         Assert.Equal(new[] { "five", "six", "bad" }, ext.GetListFromCSVstring<Row>(text).Select(r => r.name).ToArray());
+        // Resaving goes past the "note" column, which no field takes, for a kept row and a new one.
+        ext.ReSaveToCSV(new Dictionary<int, Row> { [5] = new Row(), [7] = new Row() }, "rows.csv");
     }
 
     [Fact]
@@ -280,7 +294,7 @@ public class ComponentTests : GameTest
         Assert.Equal("", apm.getLoadPathDirectly(null));
         Assert.Equal("Assets/Scene/Menu.astscene", apm.getSceneLoadPath("Menu", true));
         Assert.Equal("", apm.getAssetLoadURL("a", ".x"));
-        Assert.Equal("file:///" + update, apm.getAssetLoadURL("a", ".x", AssetLoadPathStyle.AssetLoadOutResource));
+        Assert.Equal("file:///" + update + "a.x", apm.getAssetLoadURL("a", ".x", AssetLoadPathStyle.AssetLoadOutResource));
 
         Assert.Equal(new[] { "1.0.0", "1" }, apm.getGameInfo(SpecialFile.FileVersion));
         Assert.Equal(new[] { "config", "songmodelbundle", "spriteatlas" }, apm.getGameInfo(SpecialFile.FilePatchList));
