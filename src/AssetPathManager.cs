@@ -333,7 +333,7 @@ public class AssetPathManager : SimpleSingleton<AssetPathManager> {
     /// gives an empty string.
     /// </summary>
     public string getAssetLoadURL(string _assetName,string _extName,AssetLoadPathStyle loadPathStyle = AssetLoadPathStyle.AssetLoadInnerResource) {
-        string _url = "";
+        string _url = _assetName + _extName;
         if (loadPathStyle == AssetLoadPathStyle.AssetLoadOutResource) {
             return assetUpdateOutURL + _url;
         } else

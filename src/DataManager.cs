@@ -214,11 +214,11 @@ public class DataManager : SimpleSingleton<DataManager>
 
     public void SyncSignSet(bool _val)
     {
-        if (STD.sign == _val)
+        if (STD.sign == _val && (!_val || isHaveSign))
             return;
         STD.sign = _val;
         // The date is stored as year/month/day without zero padding whenever the flag changes,
-        // including when it is turned off.
+        // including when it is turned off, or is set again on a later day.
         STD.date = System.DateTime.Now.Year + "/"+ System.DateTime.Now.Month +"/"+ System.DateTime.Now.Day;
         MsgCls.Write<SettingData>(STD);
 
@@ -642,7 +642,7 @@ public class DataManager : SimpleSingleton<DataManager>
 
         if (needUpdate)
         {
-            if (DateTime.Now.DayOfYear - SND.date == 1)
+            if (DateTime.Now.AddDays(-1).DayOfYear == SND.date)
             {
                 SND.day++;
                 if (SND.day > 7)

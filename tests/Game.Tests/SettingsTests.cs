@@ -220,6 +220,11 @@ public class SettingsTests : GameTest
         Data.SyncMusical(2);
         Data.SyncOriginNote("violin");
         Data.SyncSoundSet(true);
+        // A sign made on an earlier day is made again for today.
+        Data.SyncSignSet(true);
+        Data.STD.date = "2000/1/1";
+        Data.SyncSignSet(true);
+        Assert.True(Data.isHaveSign);
 
         NewRun();
         Assert.Equal(2, Data.STD.languageid);
