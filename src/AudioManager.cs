@@ -83,8 +83,8 @@ public class AudioManager : MonoSingleton<AudioManager>
 
     public void Initialize()
     {
-        // The flag is set before the pools are built, and nothing shown resets it, so later calls
-        // never rebuild the pools, even after UnLoadSoundForAudioClip.
+        // The flag is set before the pools are built; UnLoadSoundForAudioClip resets it, so the
+        // next call builds the effect pool again.
         if (isInitialized)
             return;
         isInitialized = true;
@@ -113,7 +113,7 @@ public class AudioManager : MonoSingleton<AudioManager>
 
     /// <summary>
     /// Returns every playing entry to the free list first, so all sources are destroyed together;
-    /// sfxPlayers is then null.
+    /// sfxPlayers is then null until the next Initialize builds it again.
     /// </summary>
     public void UnLoadSoundForAudioClip()
     {
@@ -133,6 +133,7 @@ public class AudioManager : MonoSingleton<AudioManager>
                 Destroy(sfxPlayers[i].ase);
             }
             sfxPlayers = null;
+            isInitialized = false;
         }
     }
 
@@ -226,14 +227,14 @@ public class AudioManager : MonoSingleton<AudioManager>
 
     public void PlaySound(string id, float volume = -1.0f)
     {
-        if (SingleTPool<MusicPool>.Instance.isNativeAudio)
+        if (SingleTPool<MusicPool>.Instance.isNativeAudio || MuteSFX)
         {
             return;
         }
         Initialize();
         AudioClip au = SingleTPool<MusicPool>.Instance.New(id);
         AudioSource ass = FindFreeAudioSource(au);
-        ass.volume = SingleTPool<MusicPool>.Instance.volume;
+        ass.volume = volume < 0 ? SingleTPool<MusicPool>.Instance.volume : volume;
         ass.Play();
     }
 
@@ -299,7 +300,7 @@ public class AudioManager : MonoSingleton<AudioManager>
     void Update()
     {
         if (SingleTPool<MusicPool>.Instance.isNativeAudio) { return; }
-        if (usedPlayers.Count == 0)
+        if (usedPlayers == null || usedPlayers.Count == 0)
         {
             return;
         }

@@ -20,8 +20,8 @@ public class AutoPlaySongControl : MonoBehaviour
     private int kMaxSeTrack = 20;
 
     //结果
-    public static int period;
-    public static int songid;
+    public static int period = -1;
+    public static int songid = -1;
 
     #region Font:Auto PLay
     private SongModel sm;
@@ -129,6 +129,7 @@ public class AutoPlaySongControl : MonoBehaviour
         if (sm == null)
         {
             Debug.Log("歌曲不存在");
+            ClearData();
             return false;
         }
 

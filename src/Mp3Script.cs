@@ -23,7 +23,7 @@ public class Mp3Script : ScriptableObject
 
     public void Refresh(AudioClip ac)
     {
-        float[] pData = new float[ac.samples];
+        float[] pData = new float[ac.samples * ac.channels];
         ac.GetData(pData, 0);
         short[] samples = new short[pData.Length];
         bytesData = new byte[pData.Length * 2];
@@ -35,7 +35,7 @@ public class Mp3Script : ScriptableObject
             samples[i] = (short)(pData[i] * rescaleFactor);
             System.BitConverter.GetBytes(samples[i]).CopyTo(bytesData, i * 2);
         }
-        sampleCnt = pData.Length;
+        sampleCnt = ac.samples;
         channel = ac.channels;
         frequency = ac.frequency;
     }

@@ -23,12 +23,12 @@ public class ComponentTests : GameTest
         return dir;
     }
 
-    void WriteWav(string _path, short[] _s, int _rate)
+    void WriteWav(string _path, short[] _s, int _rate, short _ch = 1)
     {
         using (BinaryWriter w = new BinaryWriter(File.Create(_path)))
         {
             w.Write("RIFF".ToCharArray()); w.Write(36 + _s.Length * 2); w.Write("WAVEfmt ".ToCharArray());
-            w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(_rate); w.Write(_rate * 2); w.Write((short)2); w.Write((short)16);
+            w.Write(16); w.Write((short)1); w.Write(_ch); w.Write(_rate); w.Write(_rate * 2 * _ch); w.Write((short)(2 * _ch)); w.Write((short)16);
             w.Write("data".ToCharArray()); w.Write(_s.Length * 2);
             foreach (short x in _s) w.Write(x);
         }
@@ -298,6 +298,7 @@ public class ComponentTests : GameTest
             ("flags.asset", "{\"type\":\"LanguageScript\",\"lauguages\":[\"English\",\"Chinese\"],\"sprites\":[\"flag_en\",\"flag_cn\"]}"),
             ("clip.asset", "{\"type\":\"Mp3Script\",\"Name\":\"clip\"}"));
         WriteWav(Path.Combine(dir, "pcm.wav"), new short[] { 16384, -16384, 32767, 0 }, 8000);
+        WriteWav(Path.Combine(dir, "stereo.wav"), new short[] { 16384, -16384, 32767, 0 }, 8000, 2);
         AssetBundle ab = AssetBundle.LoadFromFile(dir);
 
         ImageCollect ic = ab.LoadAsset<ImageCollect>("images");
@@ -317,6 +318,11 @@ public class ComponentTests : GameTest
         mp.Refresh(ab.LoadAsset<AudioClip>("pcm"));
         Assert.Equal(new[] { 4, 1, 8000 }, new[] { mp.sampleCnt, mp.channel, mp.frequency });
         Assert.Equal(new short[] { 16383, -16383, 32766, 0 }, Enumerable.Range(0, 4).Select(i => BitConverter.ToInt16(mp.bytesData, i * 2)).ToArray());
+        // A stereo clip keeps both channels' interleaved samples.
+        byte[] mono = mp.bytesData;
+        mp.Refresh(ab.LoadAsset<AudioClip>("stereo"));
+        Assert.Equal(new[] { 2, 2 }, new[] { mp.sampleCnt, mp.channel });
+        Assert.Equal(mono, mp.bytesData);
     }
 
     [Fact]

@@ -413,6 +413,8 @@ public class PlayRuleTests : PlayTest
         SimpleSingleton<SongRuntimeManager>.Instance.Method_Mp3 = false;
         SingleTPool<MusicPool>.Instance.PreLoad("piano");
         AudioManager am = MonoSingleton<AudioManager>.Instance;
+        // Frames before the first sound find no pool and pass quietly.
+        Assert.DoesNotContain("[Error]", Logged(() => Wait(0.1f)));
         am.Initialize();
         Func<string, int> listed = f => ((System.Collections.IList)typeof(AudioManager).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(am)).Count;
         Assert.Equal(35, listed("sfxPlayers"));
@@ -430,6 +432,10 @@ public class PlayRuleTests : PlayTest
         for (int i = 0; i < 30; i++)
             am.PlaySound("e1");
         Assert.Equal(36, listed("sfxPlayers") + listed("usedPlayers"));
+        // Unloading destroys the sources; the next sound builds the pool again.
+        am.UnLoadSoundForAudioClip();
+        am.PlaySound("c1");
+        Assert.Equal(35, listed("sfxPlayers") + listed("usedPlayers"));
 
         AudioClip c = SingleTPool<MusicPool>.Instance.InstanClip("c1"), g = SingleTPool<MusicPool>.Instance.InstanClip("g1");
         am.pitch = 1.5f;
