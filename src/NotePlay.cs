@@ -191,7 +191,7 @@ public class NotePlay : MonoBehaviour
             if (!SimpleSingleton<SongRuntimeManager>.Instance.Method_Mp3 && this.noteModel.ChorusNames.Count!=0)
             {
                 int index = 0;
-                UnityEngine.GameObject hj;
+                UnityEngine.GameObject attach;
                 // The time, in seconds, the whole note takes to pass a fixed point: its height
                 // divided by pixels per frame times frames per second. For example, a height of
                 // 300, a Speed of 5 and 60 frames gives 1 second.
@@ -210,14 +210,14 @@ public class NotePlay : MonoBehaviour
 						// verse. For example, 1 second times a position of 2 over a VerseDur of 4
 						// gives 0.5 seconds.
 						localSingleChorusDurTime = singleChorusDurTime * this.noteModel.ChorusPoss[i] / this.noteModel.VerseDur;
-						hj = SingleTPool<GameObjPool>.Instance.New("AttachUINull");
-						MyTools.BindChild(this.tran, hj, new int[3], false);
+						attach = SingleTPool<GameObjPool>.Instance.New("AttachUINull");
+						MyTools.BindChild(this.tran, attach, new int[3], false);
 						ChorusPlay ctmp = SingleTPool<GameObjPool>.Instance.New<ChorusPlay>("Chorus");
                         this.ChorusObjList.Add(ctmp);
                         this.UnBindToChorus += ctmp.UnBind;
                         this.UpWithChorus += ctmp.UpFromVerse;
                         this.DownWithChorus += ctmp.DownFromVerse;
-                        ctmp.Reset(this, this.noteModel.ChorusNames[i], localSingleChorusDurTime, Vector3.up * maxChorusPosY, index, hj);
+                        ctmp.Reset(this, this.noteModel.ChorusNames[i], localSingleChorusDurTime, Vector3.up * maxChorusPosY, index, attach);
                         index++;
                     }
                         
