@@ -154,11 +154,11 @@ public class NotePlay : MonoBehaviour
     public void BackOrigin()
     {
         bool _tNextProduce = produceNext;
-        bool _this = tempNoteData.thisIsEndNote;
+        bool _tEndNote = tempNoteData.thisIsEndNote;
         Reset(tempNoteData.noteModel, tempNoteData.propModel, sizeDelta, fatherNP, baseNoteCnt);
         OnlyOnceAction();
         produceNext = _tNextProduce;
-        thisIsEndNote = _this;
+        thisIsEndNote = _tEndNote;
     }
     /// <summary>
     /// Brings a pooled note back into use for a new note model. Chorus objects are attached only
