@@ -667,16 +667,16 @@ public class NotePlay : MonoBehaviour
         }
         // A press counts as a background press only when it falls in this note's vertical band but
         // outside this note and outside its side partner horizontally.
-        float haveHeight = SongManager.displayFrame.frameBasePosRelativeLB.y + tran.localPosition.y;
-        float halfWidth = SongManager.displayFrame.frameBasePosRelativeLB.x + tran.localPosition.x;
-        if (pos.y < (haveHeight + sizeDelta.y) && pos.y >= haveHeight)
+        float bottomY = SongManager.displayFrame.frameBasePosRelativeLB.y + tran.localPosition.y;
+        float centerX = SongManager.displayFrame.frameBasePosRelativeLB.x + tran.localPosition.x;
+        if (pos.y < (bottomY + sizeDelta.y) && pos.y >= bottomY)
         {
-            if (pos.x > halfWidth + sizeDelta.x * 0.5f || pos.x < halfWidth - sizeDelta.x * 0.5f)
+            if (pos.x > centerX + sizeDelta.x * 0.5f || pos.x < centerX - sizeDelta.x * 0.5f)
             {
                 if (sideNP != null)
                 {
-                    halfWidth = SongManager.displayFrame.frameBasePosRelativeLB.x + sideNP.tran.localPosition.x;
-                    if (pos.x > halfWidth + sideNP.sizeDelta.x * 0.5f || pos.x < halfWidth - sideNP.sizeDelta.x * 0.5f)
+                    centerX = SongManager.displayFrame.frameBasePosRelativeLB.x + sideNP.tran.localPosition.x;
+                    if (pos.x > centerX + sideNP.sizeDelta.x * 0.5f || pos.x < centerX - sideNP.sizeDelta.x * 0.5f)
                     {
                         SongManager.instance.BackGroundPressResult(this);
                     }
