@@ -37,21 +37,21 @@ public class SongModel
             return;
         }
         refresh = true;
-        float totalFrame = 0f;
-        float realSeed = 0f;
+        float totalBeats = 0f;
+        float beatsPerUnit = 0f;
         for (int i = 0; i < chapters.Count; i++)
         {
-            // realSeed is the number of beats per duration unit: with baseBeats 2 one unit is one
-            // beat, with baseBeats 4 one unit is half a beat.
-            realSeed = 1 / ((float)chapters[i].baseBeats * 0.5f);
+            // beatsPerUnit is the number of beats per duration unit: with baseBeats 2 one unit is
+            // one beat, with baseBeats 4 one unit is half a beat.
+            beatsPerUnit = 1 / ((float)chapters[i].baseBeats * 0.5f);
             for (int j = 0; j < chapters[i].periods.Count; j++)
             {
                 for (int k = 0; k < chapters[i].periods[j].NoteModelList.Count; k++)
                 {
                     // A note's time comes from the total beats of every note before it, each counted
                     // by its own chapter's baseBeats, so the list order here is the play order.
-                    chapters[i].periods[j].NoteModelList[k].time = totalFrame * _single_height / (_speed *SimpleSingleton<GlobalManager>.Instance.ConstFrameCnt);
-                    totalFrame += chapters[i].periods[j].NoteModelList[k].VerseDur * realSeed;
+                    chapters[i].periods[j].NoteModelList[k].time = totalBeats * _single_height / (_speed *SimpleSingleton<GlobalManager>.Instance.ConstFrameCnt);
+                    totalBeats += chapters[i].periods[j].NoteModelList[k].VerseDur * beatsPerUnit;
                 }
             }
         }
