@@ -250,7 +250,6 @@ public class AudioManager : MonoSingleton<AudioManager>
             AddAudioSource();
         }
 
-        int len = usedPlayers.Count;
         aac = sfxPlayers[0];
         aac.beginTime = Time.time;
         aac.length = ac.length;
