@@ -168,7 +168,6 @@ public class UI_Settlement : UIBase
         if (ssd != null)
         {
             _oldcore = ssd.maxCore;
-            int rewardcnt = ssd.rewardCnt;
         }
 
         SimpleSingleton<DataManager>.Instance.SyncSongData(sc, _starcnt, _core, false);
