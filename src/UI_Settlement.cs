@@ -203,8 +203,7 @@ public class UI_Settlement : UIBase
         _once = true;
         CloseAds();
         SoundController.Instance.PlaySe("bonus_gold");
-        SongConfig sc = SimpleSingleton<CsvConfigTables>.Instance.SongCsvDic[_id];
-        SimpleSingleton<GlobalManager>.Instance.sc_temp = sc;
+        SimpleSingleton<GlobalManager>.Instance.sc_temp = SimpleSingleton<CsvConfigTables>.Instance.SongCsvDic[_id];
         SceneControl.instance._fromSettlement = true;
         SceneControl.instance.TransiteScene(SceneControl.Fight, false, delegate ()
         {
