@@ -65,7 +65,7 @@ public class ReLiveVew : MonoBehaviour
 		{
 			// The ring fills from the seconds left; the first tick happens at once because Refresh
 			// sets the timer to zero.
-			CircleImg.fillAmount = (float)(totalTime + 1 - cTimer.ThoughTime) / 5f;
+			CircleImg.fillAmount = (totalTime + 1 - cTimer.ThoughTime) / 5f;
 		}
 		if (cTimer.isToTime)
 		{
