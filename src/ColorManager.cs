@@ -32,7 +32,7 @@ public class ColorManager :SimpleSingleton<ColorManager> {
         Int32 R = Convert.ToInt32(str.Substring(0, 2), 16);
         Int32 G = Convert.ToInt32(str.Substring(2, 2), 16);
         Int32 B = Convert.ToInt32(str.Substring(4, 2), 16);
-        return new Color((float)R / 255, (float)G / 255, (float)B / 255, (float)1);  
+        return new Color((float)R / 255, (float)G / 255, (float)B / 255, 1f);  
     }
     /// <summary>
     /// Truncates each channel, so 0.5 becomes 127 (7f). The result is lowercase in square brackets,
