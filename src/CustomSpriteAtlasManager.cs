@@ -63,8 +63,7 @@ public class CustomSpriteAtlasManager : MonoSingleton<CustomSpriteAtlasManager>
         ab = SimpleSingleton<LoadManager>.Instance.LoadAssetBundle("spriteatlas");
         foreach (string tag in tags)
         {
-            SpriteAtlas s1 = ab.LoadAsset<SpriteAtlas>(tag);
-            SpriteAtlasDic[tag] = s1;
+            SpriteAtlasDic[tag] = ab.LoadAsset<SpriteAtlas>(tag);
         }
     }
     public void AutoLoad(string _spriteAltas)
