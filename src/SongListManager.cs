@@ -65,7 +65,7 @@ public class SongListManager : SimpleSingleton<SongListManager>
             customDic[item.Key] = new TypeSongCls(item.Key, item.Value.Name, item.Value.Icon,false);
         }
 
-        List<SongConfig> _cl = new List<SongConfig>();
+        List<SongConfig> _unlocked = new List<SongConfig>();
         foreach (var item in SimpleSingleton<CsvConfigTables>.Instance.SongCsvDic)
         {
             // Songs with musicformat 2 never appear in any list.
@@ -73,7 +73,7 @@ public class SongListManager : SimpleSingleton<SongListManager>
             { 
                 if (SimpleSingleton<DataManager>.Instance.FindSingleSongData(item.Key) != null)
                 {
-                    _cl.Add(item.Value);
+                    _unlocked.Add(item.Value);
                     if (SimpleSingleton<DataManager>.Instance.IsInCollect(item.Key))
                         customDic[100].list.Add(item.Value);
                 }
@@ -86,7 +86,7 @@ public class SongListManager : SimpleSingleton<SongListManager>
                         if (item.Value.lock_type == 0 || (item.Value.lock_type == 1 && item.Value.UnLockValResources[0][0] == 0))
                         {
                             SimpleSingleton<DataManager>.Instance.SyncSongData(item.Value, 0, 0, false);
-                            _cl.Add(item.Value);
+                            _unlocked.Add(item.Value);
                         }
                         else
                         {
@@ -101,7 +101,7 @@ public class SongListManager : SimpleSingleton<SongListManager>
 
         // The all-songs tab lists unlocked songs first and then each category's locked songs; the
         // collection and recommend tabs are left out.
-        _alltsc.list.AddRange(_cl);
+        _alltsc.list.AddRange(_unlocked);
 
         foreach (var item in customDic)
         {
@@ -112,12 +112,12 @@ public class SongListManager : SimpleSingleton<SongListManager>
             }
         }
 
-        if (_cl.Count != 0)
+        if (_unlocked.Count != 0)
         {
             // Reversing before inserting at index 0 puts the unlocked songs at the head of each
             // category in their original order.
-            _cl.Reverse();
-            foreach (var item in _cl)
+            _unlocked.Reverse();
+            foreach (var item in _unlocked)
             {
                 customDic[item.difficult].list.Insert(0, item);
                 if (SimpleSingleton<DataManager>.Instance.ND.ids.Contains(item.id))
