@@ -388,10 +388,10 @@ public class SongManager: UIBase
         // player to tap to start.
         if (SPE == SongPhase.STARTING && periodsIdx == 0 && circleCnt == 1)
         {
-            SongModel.NoteModel xxnm = new SongModel.NoteModel();
-            xxnm.VerseDurStr = SongModel.GetDurationStr(baseDur);
-            xxnm.VerseNameStr = "#a";
-            NoteModelList.Add(xxnm);
+            SongModel.NoteModel startNm = new SongModel.NoteModel();
+            startNm.VerseDurStr = SongModel.GetDurationStr(baseDur);
+            startNm.VerseNameStr = "#a";
+            NoteModelList.Add(startNm);
         }
 
         NoteModelList.AddRange(sm.chapters[chapterIdx].periods[periodsIdx].NoteModelList);
@@ -964,7 +964,7 @@ public class SongManager: UIBase
             if (isInGuide)
             { return; }
         }
-        int temp = starcnt;
+        int lastStarcnt = starcnt;
         if (circleCnt == 1)
         {
             // On the first pass, stars follow the fraction of notes hit. On later passes, or at
@@ -976,7 +976,7 @@ public class SongManager: UIBase
         {
             starcnt = 3;
         }
-        if (starcnt > temp && starcnt > 0)
+        if (starcnt > lastStarcnt && starcnt > 0)
         {
             starCtl.SetSingleStarEffect(starcnt);
         }
@@ -1007,27 +1007,27 @@ public class SongManager: UIBase
         if (isInGuide == true)
         { return; }
         isInGuide = true;
-        SongConfig sc = new SongConfig();
-        sc.name = "Short";
-        sc.bpm = 60;
+        SongConfig guide = new SongConfig();
+        guide.name = "Short";
+        guide.bpm = 60;
         // Tutorial songs use ids from 10000 so they can be told apart from normal song ids.
-        sc.id = InitialID;
-        sc.musicformat = 1;
-        Guides.Add(sc);
+        guide.id = InitialID;
+        guide.musicformat = 1;
+        Guides.Add(guide);
 
-        sc = new SongConfig();
-        sc.name = "Long";
-        sc.bpm = 60;
-        sc.id = InitialID + 1;
-        sc.musicformat = 1;
-        Guides.Add(sc);
+        guide = new SongConfig();
+        guide.name = "Long";
+        guide.bpm = 60;
+        guide.id = InitialID + 1;
+        guide.musicformat = 1;
+        Guides.Add(guide);
 
-        sc = new SongConfig();
-        sc.name = "Double";
-        sc.bpm = 60;
-        sc.id = InitialID + 2;
-        sc.musicformat = 1;
-        Guides.Add(sc);
+        guide = new SongConfig();
+        guide.name = "Double";
+        guide.bpm = 60;
+        guide.id = InitialID + 2;
+        guide.musicformat = 1;
+        Guides.Add(guide);
     }
 
     List<SongConfig> Guides = new List<SongConfig>();
