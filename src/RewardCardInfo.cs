@@ -281,7 +281,7 @@ public class RewardCardInfo : MonoBehaviour
             int horizontal = RandomSpecialAxis();
             int vertical = UnityEngine.Random.Range(-1, 3);
             // Sign of horizontal (-1, 0 or 1), used for the small bounce after landing.
-            int save = horizontal == 0 ? 0 : horizontal / Mathf.Abs(horizontal);
+            int sign = horizontal == 0 ? 0 : horizontal / Mathf.Abs(horizontal);
 
             Sequence set = DOTween.Sequence();
             // Each coin jumps out from (0,250), drops to horizontal*76 on the baseline, then
@@ -289,8 +289,8 @@ public class RewardCardInfo : MonoBehaviour
             set.Append(obj.transform.DOLocalMove(source_pos + new Vector3(horizontal * 40, vertical * 40, 0), 0.12f * _rate).SetEase(Ease.OutSine));
             source_pos = new Vector3(horizontal * 76, 0, 0);
             set.Append(obj.transform.DOLocalMove(source_pos, 0.24f * (1 + vertical * 0.5f) * _rate).SetEase(Ease.InSine));
-            set.Append(obj.transform.DOLocalMove(new Vector3(save * 20, 40, 0) + source_pos, 0.12f * _rate).SetEase(Ease.OutSine));
-            set.Append(obj.transform.DOLocalMove(new Vector3(save * 40, 0, 0) + source_pos, 0.12f * _rate).SetEase(Ease.InSine));
+            set.Append(obj.transform.DOLocalMove(new Vector3(sign * 20, 40, 0) + source_pos, 0.12f * _rate).SetEase(Ease.OutSine));
+            set.Append(obj.transform.DOLocalMove(new Vector3(sign * 40, 0, 0) + source_pos, 0.12f * _rate).SetEase(Ease.InSine));
             set.OnComplete(RewardToTop);
         }
     }
@@ -350,14 +350,14 @@ public class RewardCardInfo : MonoBehaviour
 
         int index = 0;
         // Integer division: with 5 stars the spread is 72 degrees apart.
-        float angel = 360 / GoldOrStarList.Count;
+        float angle = 360 / GoldOrStarList.Count;
         Vector3 dir;
         foreach (GameObject obj in GoldOrStarList)
         {
             obj.SetActive(true);
             obj.transform.localPosition = Vector3.zero;
             // Each star flies outward at 50, 100 or 150 units along its own angle.
-            dir = Quaternion.AngleAxis(index * angel, Vector3.forward) * Vector3.right * UnityEngine.Random.Range(1, 4) * 50;
+            dir = Quaternion.AngleAxis(index * angle, Vector3.forward) * Vector3.right * UnityEngine.Random.Range(1, 4) * 50;
 
             Sequence set = DOTween.Sequence();
             set.AppendInterval(index * 0.05f);
@@ -390,15 +390,14 @@ public class RewardCardInfo : MonoBehaviour
         // then returned to its original parent.
         tran.SetParent(ParentRoot.FindParent(ParentRoot.RootType.ParentRoot3D));
         isSet = false;
-        Sequence seq = DOTween.Sequence();
-        Tweener tween = tran.DORotate(new Vector3(0, 180, 0), 0.6f * _rate).SetEase(Ease.InCirc);
-        seq.Append(tween);
-        seq.OnUpdate(delegate ()
+        Sequence flip = DOTween.Sequence();
+        flip.Append(tran.DORotate(new Vector3(0, 180, 0), 0.6f * _rate).SetEase(Ease.InCirc));
+        flip.OnUpdate(delegate ()
         {
             SetCardContentState();
         });
 
-        seq.OnComplete(delegate ()
+        flip.OnComplete(delegate ()
         {
             tran.SetParent(parent);
             tran.localScale = Vector3.one;
