@@ -173,18 +173,18 @@ public class PopNumber : UnityEngine.MonoBehaviour
 		{
 			_init = true;
 			spa = MonoSingleton<CustomSpriteAtlasManager>.Instance.FindAtlas("SongPlay");
-			string text = "0123456789+";
+			string chars = "0123456789+";
 			// Builds sprite names: "0" maps to index 0 with no padding, the rest get a "0" prefix,
 			// so "7" becomes "fraction_07".
-			for (int i = 0; i < text.Length; i++)
+			for (int i = 0; i < chars.Length; i++)
 			{
-				string arg = ((i != 0) ? "0" : "");
-				valDic[text[i].ToString()] = ((!normal) ? string.Concat("fraction_key_", arg, i) : string.Concat("fraction_", arg, i));
-				if (!normal && i == text.Length - 1)
+				string pad = ((i != 0) ? "0" : "");
+				valDic[chars[i].ToString()] = ((!normal) ? string.Concat("fraction_key_", pad, i) : string.Concat("fraction_", pad, i));
+				if (!normal && i == chars.Length - 1)
 				{
 					// In the key set the "+" entry, which would be "fraction_key_010", is renamed
 					// to "fraction_key_10".
-					valDic[text[i].ToString()] = "fraction_key_10";
+					valDic[chars[i].ToString()] = "fraction_key_10";
 				}
 			}
 			for (int j = 0; j < numImageList.Count; j++)
