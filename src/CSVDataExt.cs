@@ -29,16 +29,16 @@ public class CSVDataExt : CSVData
                     continue;
 
                 Dictionary<string, string> column = kv.Value;
-                List<string> temp = new List<string>();
+                List<string> cells = new List<string>();
                 for (int j = 0; j < rowName.Length; j++)
                 {
                     string value;
                     if (column.TryGetValue(rowName[j], out value))
                     {
-                        temp.Add(value);
+                        cells.Add(value);
                     }
                 }
-                sb.AppendLine(string.Join(",", temp.ToArray()));
+                sb.AppendLine(string.Join(",", cells.ToArray()));
             }   
         }
         // Writes only inside the editor, to a path relative to the working directory, encoded as

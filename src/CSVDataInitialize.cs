@@ -18,9 +18,9 @@ public class CsvDataInitialize : MonoBehaviour
         AssetBundle ab = SimpleSingleton<LoadManager>.Instance.LoadAssetBundle("config");
         
         // Every ScriptableObject in the bundle is refreshed before its dic is read below.
-        foreach(var a in ab.LoadAllAssets<ScriptableObject>())
+        foreach(var asset in ab.LoadAllAssets<ScriptableObject>())
         {
-            (a as ICsvDBExport).Refresh();
+            (asset as ICsvDBExport).Refresh();
         }
 
         SimpleSingleton<CsvConfigTables>.Instance.SongCsvDic = ab.LoadAsset<SongConfigDB>("song_list_unity").dic;
