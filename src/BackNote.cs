@@ -116,16 +116,16 @@ public class BackNote : MonoBehaviour, IPointerDownHandler
 
     public void BackGroundPressResult(NotePlay np)
     {
-        var _w = SongManager.displayFrame.BornInX;
+        var bornInX = SongManager.displayFrame.BornInX;
         // Converts the tap into frame coordinates, then snaps it to a column centre if it falls
         // within half a column of one. Otherwise the raw x is kept.
         float _x = pointerPos.x - SongManager.displayFrame.frameBasePosRelativeLB.x;
         //向列看齐
-        for (int i = 0; i < _w.Length; i++)
+        for (int i = 0; i < bornInX.Length; i++)
         {
-            if (Mathf.Abs(_x - _w[i]) <= SongManager.displayFrame.singleWidth * 0.5f)
+            if (Mathf.Abs(_x - bornInX[i]) <= SongManager.displayFrame.singleWidth * 0.5f)
             {
-                _x = _w[i];
+                _x = bornInX[i];
                 break;
             }
         }
