@@ -20,8 +20,8 @@ public class PlatformManager : SimpleSingleton<PlatformManager>
             // setPackage makes only that store app handle the intent; if it is not installed,
             // Android's startActivity throws ActivityNotFoundException.
             intentObject.Call<AndroidJavaObject>("setPackage", marketPkg);
-            AndroidJavaClass jo = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject activity = jo.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaClass unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject activity = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
             activity.Call("startActivity", intentObject);
         }
     }
