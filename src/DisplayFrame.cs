@@ -52,7 +52,7 @@ public class DisplayFrame
         passCnt = _pass;
         // Integer truncation: a width of 1080 split into 4 columns gives a singleWidth of 270.
         singleWidth = (int)((float)width / passCnt);
-        singleHeight = (int)height / 4;
+        singleHeight = height / 4;
 
         BornInX = new float[4];
         // These are four column centres, symmetric about 0, so the code assumes passCnt is 4.
