@@ -94,7 +94,7 @@ public class PopNumber : UnityEngine.MonoBehaviour
 					numArray[i] = ch;
 					numImageList[i].sprite = spa.GetSprite(valDic[ch]);
 				}
-				numImageList[i].transform.localPosition = UnityEngine.Vector3.right * (i - mid) * (float)dis;
+				numImageList[i].transform.localPosition = UnityEngine.Vector3.right * (i - mid) * dis;
 			}
 		}
 	}
@@ -149,7 +149,7 @@ public class PopNumber : UnityEngine.MonoBehaviour
 					numImageCgList[i].alpha = 1f;
 					numImageList[i].sprite = spa.GetSprite(valDic[ch]);
 				}
-				numImageList[i].transform.localPosition = UnityEngine.Vector3.right * (i - mid) * (float)dis;
+				numImageList[i].transform.localPosition = UnityEngine.Vector3.right * (i - mid) * dis;
 			}
 			else
 			{
@@ -157,7 +157,7 @@ public class PopNumber : UnityEngine.MonoBehaviour
 				// refresh when reused.
 				numArray[i] = "";
 				numImageCgList[i].alpha = 0f;
-				numImageList[i].transform.localPosition = UnityEngine.Vector3.right * (float)SongManager.displayFrame.width;
+				numImageList[i].transform.localPosition = UnityEngine.Vector3.right * SongManager.displayFrame.width;
 			}
 		}
 	}
@@ -190,7 +190,7 @@ public class PopNumber : UnityEngine.MonoBehaviour
 			for (int j = 0; j < numImageList.Count; j++)
 			{
 				numArray[j] = "";
-				numImageList[j].transform.localPosition = UnityEngine.Vector3.right * (float)SongManager.displayFrame.width;
+				numImageList[j].transform.localPosition = UnityEngine.Vector3.right * SongManager.displayFrame.width;
 			}
 		}
 	}
