@@ -571,8 +571,8 @@ public class DataManager : SimpleSingleton<DataManager>
         }
         if (GED.pop == 1)
             return;
-        var temp = 0;
-        var tempday = 0;
+        var newCnt = 0;
+        var newDayPopCnt = 0;
         // The first call stores firstdate and zeroes the counters. On the same day as the last
         // Reset the counts carry over, and a new day zeroes cnt and daypopcnt. processpopcnt is
         // always zeroed, allowing one prompt per run.
@@ -586,17 +586,17 @@ public class DataManager : SimpleSingleton<DataManager>
             {
                 // Seeds one point so that any further play on the first day reaches the threshold
                 // of 2. daypopcnt is zeroed on this path.
-                temp = 1;
+                newCnt = 1;
             }
             else
             {
-                temp = GED.cnt;
-                tempday = GED.daypopcnt;
+                newCnt = GED.cnt;
+                newDayPopCnt = GED.daypopcnt;
             }
         }
         GED.date = date;
-        GED.cnt = temp;
-        GED.daypopcnt = tempday;
+        GED.cnt = newCnt;
+        GED.daypopcnt = newDayPopCnt;
         GED.processpopcnt = 0;
         MsgCls.Write<GradeData>(GED);
     }
