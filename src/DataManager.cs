@@ -49,8 +49,7 @@ public class DataManager : SimpleSingleton<DataManager>
 
     public bool isSongHaved(int _id)
     {
-        var ret = FindSingleSongData(_id);
-        return ret != null;
+        return FindSingleSongData(_id) != null;
     }
 
     public SingleSongData FindSingleSongData(int _id)
