@@ -188,8 +188,6 @@ public class SongItem : UIChildBase
 
         last_id = sc.id;
 
-        int _val = sc.id;
-
         // Marks this row as the scroll target when the list comes back on the tab and song last
         // played.
         if (SimpleSingleton<SongListManager>.Instance.lastKey == dataKey
