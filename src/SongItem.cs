@@ -112,7 +112,7 @@ public class SongItem : UIChildBase
         Lockcg.blocksRaycasts = false;
         nameTex.keyString = sc.name;
         IdxText.text = "";
-        bool _isHave = SimpleSingleton<DataManager>.Instance.IsInCollect(sc.id);
+        bool isInCollect = SimpleSingleton<DataManager>.Instance.IsInCollect(sc.id);
         NeedText.text = "";
 
         adBtn.SetActive(false);
