@@ -41,8 +41,7 @@ public class CSVReader
 
         for (int i = 0; i < stringArray.Length; i++)
         {
-			string[] tempArray = stringArray[i].Split(',');
-            array[i] = tempArray;
+            array[i] = stringArray[i].Split(',');
         }
 
 		Dictionary<string, Dictionary<string, string>> row, column;
@@ -138,8 +137,7 @@ public class ExternalMembers
         List<string[]> array = new List<string[]>();
         foreach (string s in list)
         {
-            var arry = s.Split(c);
-            array.Add(arry);
+            array.Add(s.Split(c));
         }
         return array;
     }
