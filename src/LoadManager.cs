@@ -262,11 +262,11 @@ public class MsgCls
         if (!System.IO.File.Exists(path + fileName))
         {
             // An empty file is created, so FromJson gets an empty string on the first read.
-            System.IO.StreamWriter sw2 = System.IO.File.CreateText(path + fileName);
+            System.IO.StreamWriter sw = System.IO.File.CreateText(path + fileName);
             //清空缓冲区文件内容 
-            sw2.Flush();
+            sw.Flush();
             //关闭文件流，释放资源 
-            sw2.Close();
+            sw.Close();
         }
 
         //文件读取，文件中的json内容读出来 
