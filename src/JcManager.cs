@@ -46,8 +46,8 @@ public class JcManager : MonoBehaviour
         {
             try
             {
-                AndroidJavaClass pickUp = new AndroidJavaClass("java.util.Locale");
-                AndroidJavaObject locale = pickUp.CallStatic<AndroidJavaObject>("getDefault");
+                AndroidJavaClass jcLocale = new AndroidJavaClass("java.util.Locale");
+                AndroidJavaObject locale = jcLocale.CallStatic<AndroidJavaObject>("getDefault");
 
                 // Both codes are lowercased before StringBuilderTool.ToString receives them with
                 // "_" between them.
