@@ -23,7 +23,7 @@ public class CanvasClipBoard : MonoBehaviour
         // something else removes it.
         if (dur >= 0)
         {
-            Task task = new Task(DelayDestory(_t, dur), true);
+            new Task(DelayDestory(_t, dur), true);
         }
     }
 
