@@ -201,9 +201,9 @@ public class CSVObjMapper
 	{
 		if (type == typeof(int))
 		{
-			int LocalFiled = 0;
-			int.TryParse(valuestring, out LocalFiled);
-			return LocalFiled;
+			int intValue = 0;
+			int.TryParse(valuestring, out intValue);
+			return intValue;
 		}
 
 		if (type == typeof(string))
