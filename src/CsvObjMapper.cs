@@ -361,11 +361,11 @@ public class CSVObjMapper
         Type tv = GetType();
 		if (tv != null)
         {
-			FieldInfo m_record = tv.GetField(attrivutename);
-			object maxValue = m_record.GetValue(this);
-			if(maxValue != mvalue)
+			FieldInfo field = tv.GetField(attrivutename);
+			object oldValue = field.GetValue(this);
+			if(oldValue != mvalue)
 			{
-				m_record.SetValue(this, mvalue);
+				field.SetValue(this, mvalue);
 			}
         }
     }
