@@ -47,7 +47,6 @@ public class AdsManager : MonoSingleton<AdsManager>
 
     public void ADInitFinishedCallback(string msg)
     {
-        var height = Screen.height;
         // Handlers are wired only after setup finishes, and PreloadAd comes last so the load
         // callbacks are already in place when it reports.
         TGSDK.PreloadAdSuccessCallback = PreloadAdSuccessCallback;
