@@ -201,9 +201,9 @@ public class CSVObjMapper
 	{
 		if (type == typeof(int))
 		{
-			int LocalFiled = 0;
-			int.TryParse(valuestring, out LocalFiled);
-			return LocalFiled;
+			int intValue = 0;
+			int.TryParse(valuestring, out intValue);
+			return intValue;
 		}
 
 		if (type == typeof(string))
@@ -361,11 +361,11 @@ public class CSVObjMapper
         Type tv = GetType();
 		if (tv != null)
         {
-			FieldInfo m_record = tv.GetField(attrivutename);
-			object maxValue = m_record.GetValue(this);
-			if(maxValue != mvalue)
+			FieldInfo field = tv.GetField(attrivutename);
+			object oldValue = field.GetValue(this);
+			if(oldValue != mvalue)
 			{
-				m_record.SetValue(this, mvalue);
+				field.SetValue(this, mvalue);
 			}
         }
     }

@@ -112,7 +112,7 @@ public class SongItem : UIChildBase
         Lockcg.blocksRaycasts = false;
         nameTex.keyString = sc.name;
         IdxText.text = "";
-        bool _isHave = SimpleSingleton<DataManager>.Instance.IsInCollect(sc.id);
+        bool isInCollect = SimpleSingleton<DataManager>.Instance.IsInCollect(sc.id);
         NeedText.text = "";
 
         adBtn.SetActive(false);
@@ -187,8 +187,6 @@ public class SongItem : UIChildBase
         }
 
         last_id = sc.id;
-
-        int _val = sc.id;
 
         // Marks this row as the scroll target when the list comes back on the tab and song last
         // played.
