@@ -72,7 +72,7 @@ public class HomePageBottomView : UIBase
     {
         if (eventData == null)
             return;
-        SoundController.Instance.PlaySe(SoundController.se_common_click, false);
+        SoundController.Instance.PlaySe("bonus_gold", false);
         SongToggle.OnPointerClick(eventData);
     }
 
@@ -87,7 +87,7 @@ public class HomePageBottomView : UIBase
         {
             mainSettingView.AllPop();
         }
-        SoundController.Instance.PlaySe(SoundController.se_common_click, false);
+        SoundController.Instance.PlaySe("bonus_gold", false);
         SettingToggle.OnPointerClick(eventData);
     }
 }

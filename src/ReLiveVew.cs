@@ -109,14 +109,14 @@ public class ReLiveVew : MonoBehaviour
 
 	public void BackAction(PointerEventData eventData)
 	{
-		SoundController.Instance.PlaySe(SoundController.se_common_click, false);
+		SoundController.Instance.PlaySe("bonus_gold", false);
 		Close();
 		SongManager.instance.DisplaySettlementViewFromAD();
 	}
 
 	public void FreeAction(GameObject go)
 	{
-		SoundController.Instance.PlaySe(SoundController.se_common_click, false);
+		SoundController.Instance.PlaySe("bonus_gold", false);
 		// The countdown pauses while the ad plays, so it cannot send the player to results
 		// meanwhile.
 		cTimer.SetTimingState(false);
@@ -136,7 +136,7 @@ public class ReLiveVew : MonoBehaviour
 		SimpleSingleton<DataManager>.Instance.SyncGoldStar(-l_gold_cnt);
 		Close();
 		SongManager.instance.OnAgainAction();
-		SoundController.Instance.PlaySe(SoundController.se_common_click, false);
+		SoundController.Instance.PlaySe("bonus_gold", false);
 	}
 
 	public void LookRewardVideoCallB()

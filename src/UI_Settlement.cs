@@ -55,7 +55,7 @@ public class UI_Settlement : UIBase
             return;
         _once = true;
         CloseAds();
-        SoundController.Instance.PlaySe(SoundController.se_common_click);
+        SoundController.Instance.PlaySe("bonus_gold");
         SceneControl.instance.TransiteScene(SceneControl.MainCity, false, delegate ()
         {
             Close();
@@ -99,7 +99,7 @@ public class UI_Settlement : UIBase
             return;
         _once = true;
         CloseAds();
-        SoundController.Instance.PlaySe(SoundController.se_common_click);
+        SoundController.Instance.PlaySe("bonus_gold");
         SceneControl.instance._fromSettlement = true;
         SceneControl.instance.TransiteScene(SceneControl.Fight, false, delegate ()
         {
@@ -202,7 +202,7 @@ public class UI_Settlement : UIBase
             return;
         _once = true;
         CloseAds();
-        SoundController.Instance.PlaySe(SoundController.se_common_click);
+        SoundController.Instance.PlaySe("bonus_gold");
         SimpleSingleton<GlobalManager>.Instance.sc_temp = SimpleSingleton<CsvConfigTables>.Instance.SongCsvDic[_id];
         SceneControl.instance._fromSettlement = true;
         SceneControl.instance.TransiteScene(SceneControl.Fight, false, delegate ()
