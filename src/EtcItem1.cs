@@ -10,7 +10,7 @@ using DG.Tweening;
 
 public class EtcItem1 : UIChildBase
 {
-    private SpriteAtlas ic = null;
+    private SpriteAtlas atlas = null;
     public Image icon;
     public EtcCls etc;
     public LocalizationText nameTex;
@@ -49,7 +49,7 @@ public class EtcItem1 : UIChildBase
     }
     public override void SetData(object _obj)
     {
-        ic = MonoSingleton<CustomSpriteAtlasManager>.Instance.FindAtlas("Setting");
+        atlas = MonoSingleton<CustomSpriteAtlasManager>.Instance.FindAtlas("Setting");
         etc = _obj as EtcCls;
         nameTex.keyString = etc.str;
         toggle.gameObject.SetActive(true);
@@ -64,7 +64,7 @@ public class EtcItem1 : UIChildBase
         {
             normalTex.keyString = toggle.isOn ? "On" : "Off";
             selectTex.keyString = toggle.isOn ? "On" : "Off";
-            icon.sprite = ic.GetSprite(toggle.isOn ? "sz_tb_10_1" : "sz_tb_10");
+            icon.sprite = atlas.GetSprite(toggle.isOn ? "sz_tb_10_1" : "sz_tb_10");
         }
         else if (etc.etcType == 2)
         {

@@ -13,7 +13,7 @@ public class MusicalItem : UIChildBase
     public CanvasGroup unlockCG;
     public CanvasGroup selectCG;
     public MusicalConfig mc;
-    private SpriteAtlas tc = null;
+    private SpriteAtlas atlas = null;
 
     public LocalizationText nameTex;
     public Text needTex;
@@ -49,7 +49,7 @@ public class MusicalItem : UIChildBase
     }
     public override void SetData(object _obj)
     {
-        tc = MonoSingleton<CustomSpriteAtlasManager>.Instance.FindAtlas("Setting");
+        atlas = MonoSingleton<CustomSpriteAtlasManager>.Instance.FindAtlas("Setting");
         mc = _obj as MusicalConfig;
         nameTex.keyString = mc.name;
         toggle.isOn = SingleTPool<MusicPool>.Instance.OriginNoteStr.Equals(mc.name);
@@ -73,28 +73,28 @@ public class MusicalItem : UIChildBase
         {
             if (mc.lock_condition == 1)
             {
-                needImg.sprite = tc.GetSprite("gqk_ic_2");
+                needImg.sprite = atlas.GetSprite("gqk_ic_2");
                 needTex.color = SimpleSingleton<ColorManager>.Instance.GoldColor;
             }
             else if (mc.lock_condition == 2)
             {
-                needImg.sprite = tc.GetSprite("gqk_ic_1");
+                needImg.sprite = atlas.GetSprite("gqk_ic_1");
                 needTex.color = SimpleSingleton<ColorManager>.Instance.StarColor;
             }
             needTex.text = mc.unlock_val.ToString();
         }
 
-        icon.sprite = tc.GetSprite("sz_tb_" + mc.icon);
+        icon.sprite = atlas.GetSprite("sz_tb_" + mc.icon);
         if (mc.id == 1)
         {
-            tagImg.sprite = tc.GetSprite("sz_tb_ms_01");
+            tagImg.sprite = atlas.GetSprite("sz_tb_ms_01");
             icon.rectTransform.anchoredPosition = Vector2.left * 40;
             tagImg.rectTransform.anchoredPosition = new Vector2(70, 60);
             sListenning.rtran.anchoredPosition = new Vector2(118, -37);
         }
         else if (mc.id == 4)
         {
-            tagImg.sprite = tc.GetSprite("sz_tb_ms_02");
+            tagImg.sprite = atlas.GetSprite("sz_tb_ms_02");
             icon.rectTransform.anchoredPosition = Vector2.right * 40;
             tagImg.rectTransform.anchoredPosition = new Vector2(-70, 60);
             sListenning.rtran.anchoredPosition = new Vector2(-118, -37);

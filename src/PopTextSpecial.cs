@@ -11,7 +11,7 @@ public class PopTextSpecial : MonoBehaviour
 
 	public Image image;
 
-	private SpriteAtlas ic;
+	private SpriteAtlas atlas;
 
 	private bool _init;
 
@@ -22,7 +22,7 @@ public class PopTextSpecial : MonoBehaviour
 		Init();
 		if (image.sprite == null || !image.sprite.name.Equals(mp3_perfect))
 		{
-			image.sprite = ic.GetSprite(mp3_perfect);
+			image.sprite = atlas.GetSprite(mp3_perfect);
 			image.SetNativeSize();
 		}
 		base.transform.DOKill(true);
@@ -59,7 +59,7 @@ public class PopTextSpecial : MonoBehaviour
 		{
 			sprName = "yx_text03";
 		}
-		image.sprite = ic.GetSprite(sprName);
+		image.sprite = atlas.GetSprite(sprName);
 		image.SetNativeSize();
 		// The final fade starts 0.5 seconds into the 0.6 second grow, so the text vanishes near
 		// the end of the sequence.
@@ -77,7 +77,7 @@ public class PopTextSpecial : MonoBehaviour
 		if (!_init)
 		{
 			_init = true;
-			ic = MonoSingleton<CustomSpriteAtlasManager>.Instance.FindAtlas("SongPlayPop");
+			atlas = MonoSingleton<CustomSpriteAtlasManager>.Instance.FindAtlas("SongPlayPop");
 		}
 	}
 

@@ -47,8 +47,8 @@ public class RewardCardInfo : MonoBehaviour
     public TouchSingleControl playTouch;
     public TouchControl2 listenTouch;
 
-    SpriteAtlas tc = null;
-    SpriteAtlas tc2 = null;
+    SpriteAtlas settlementAtlas = null;
+    SpriteAtlas cardIconAtlas = null;
 
     public UnityEngine.UI.Image RewardImg;
     public UnityEngine.UI.Image RewardIcon;
@@ -108,8 +108,8 @@ public class RewardCardInfo : MonoBehaviour
     /// </summary>
     public void FirstDisplay(int _idx, CardEffectType _ctype, int _rval, Action<CardEffectType, List<GameObject>> _top_cb, Action<CardEffectType, int> _touch_cb)
     {
-        tc = CustomSpriteAtlasManager.Instance.FindAtlas("Settlement");
-        tc2 = CustomSpriteAtlasManager.Instance.FindAtlas("CardIcon");
+        settlementAtlas = CustomSpriteAtlasManager.Instance.FindAtlas("Settlement");
+        cardIconAtlas = CustomSpriteAtlasManager.Instance.FindAtlas("CardIcon");
 
         isClick = false;
         _Display = false;
@@ -182,8 +182,8 @@ public class RewardCardInfo : MonoBehaviour
         float scal = 1;
         if (cardType == CardEffectType.Gold)
         {
-            RewardImg.sprite = tc.GetSprite("js_ic_8");
-            RewardIcon.sprite = tc.GetSprite("js_ic_6");
+            RewardImg.sprite = settlementAtlas.GetSprite("js_ic_8");
+            RewardIcon.sprite = settlementAtlas.GetSprite("js_ic_6");
             RewardTex.color = SimpleSingleton<ColorManager>.Instance.GoldColor;
             RewardTex.text = StringBuilderTool.ToString("+", reward_val); ;
 
@@ -191,8 +191,8 @@ public class RewardCardInfo : MonoBehaviour
         }
         else if (cardType == CardEffectType.StarLignt)
         {
-            RewardImg.sprite = tc.GetSprite("js_ic_10");
-            RewardIcon.sprite = tc.GetSprite("js_ic_5");
+            RewardImg.sprite = settlementAtlas.GetSprite("js_ic_10");
+            RewardIcon.sprite = settlementAtlas.GetSprite("js_ic_5");
             RewardTex.color = SimpleSingleton<ColorManager>.Instance.StarColor;
             RewardTex.text = StringBuilderTool.ToString("+", reward_val); ;
 
@@ -212,7 +212,7 @@ public class RewardCardInfo : MonoBehaviour
             if (SimpleSingleton<CsvConfigTables>.Instance.SongCsvDic.TryGetValue(reward_val, out card))
             {
                 nameTex.keyString = card.name;
-                RewardImg.sprite = tc2.GetSprite(StringBuilderTool.ToString("gq_pic_", card.icon));
+                RewardImg.sprite = cardIconAtlas.GetSprite(StringBuilderTool.ToString("gq_pic_", card.icon));
             }
         }
 
